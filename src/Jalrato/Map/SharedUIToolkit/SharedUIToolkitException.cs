@@ -15,7 +15,7 @@ namespace Intuit.Jalrato.Map.SharedUIToolkit
         /// </summary>
         public override int ModuleId
         {
-            get { return (int)ModuleID.ShareableUIs; }
+            get { return (int)MapModuleId.ShareableUIs; }
         }
 
         #endregion

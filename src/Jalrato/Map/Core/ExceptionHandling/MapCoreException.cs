@@ -18,7 +18,7 @@ namespace Intuit.Jalrato.Map.Core.ExceptionHandling
 		/// <summary>
 		/// Ties every exception of this type to the core module.
 		/// </summary>
-		public override MapModuleId ModuleId { get { return MapModuleId.MapCore; } }
+		public override int ModuleId { get { return (int)MapModuleId.MapCore; } }
 
 		#region Constructors and Destructors
 

@@ -283,7 +283,7 @@ namespace Intuit.Jalrato.Map.Core.Net
             WorkAroundProxyBug(mUri, mHttpWebRequest);
           }
 
-          System.Net.NetworkCredential proxyCredentials = this.ProxyCredentials.NetworkCredential;
+          System.Net.NetworkCredential proxyCredentials = ProxyCredentials.NetworkCredential;
           if (proxyCredentials != null)
           {
             CoreTraceSource.Instance.Info("Setting proxy credentials");

@@ -59,7 +59,7 @@ namespace Intuit.Jalrato.Map.Features.Reporter
         {
             get
             {
-                return (int) ModuleIds.Reporter;
+                return (int) MapModuleId.Reporter;
             }
         }
         #endregion Public Members

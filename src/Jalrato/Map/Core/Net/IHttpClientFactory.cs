@@ -1,0 +1,7 @@
+namespace Intuit.Jalrato.Map.Core.Net
+{
+    public interface IHttpClientFactory
+    {
+        HttpClientBase CreateHttpClient(string userAgent);
+    }
+}
