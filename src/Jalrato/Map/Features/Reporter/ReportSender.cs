@@ -305,7 +305,7 @@ namespace Intuit.Jalrato.Map.Features.Reporter
             // OnStatusUpdated or OnCheckStatusUpdated.
             mCancelCalledEvent.Set();
             // Wait up to 10 seconds for the request to be cancelled, if it cannot, then we have a timeout
-            if (!WaitHandle.WaitAll(new WaitHandle[] { mCancelCalledEvent }, (int)TimeSpan.FromMilliseconds(10000).TotalMilliseconds, true))
+            if (!WaitHandle.WaitAll(new WaitHandle[] { mCancelHandledEvent }, (int)TimeSpan.FromMilliseconds(10000).TotalMilliseconds, true))
             {
                 return false;
             }

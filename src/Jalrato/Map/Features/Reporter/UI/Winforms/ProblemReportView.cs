@@ -996,7 +996,7 @@ namespace Intuit.Jalrato.Map.Features.Reporter.UI.Winforms
             if (CollectDiagnostics != null)
             {
 				CollectingDataView cd = new CollectingDataView(mConfig);
-                cd.CancelClicked += this.CollectingDiagnosticsCanceled.Invoke;
+                cd.CancelClicked += this.CollectingDiagnosticsCanceled;
                 cd.CollectingDiagnosticsEvent += AsyncCollectingDiagnostics;
                 dr = cd.ShowModal(this);                                
             }
@@ -1037,7 +1037,7 @@ namespace Intuit.Jalrato.Map.Features.Reporter.UI.Winforms
 
 			if (CollectDiagnostics != null)
 			{
-				CollectDiagnostics(this, null);
+				CollectDiagnostics(this, (CollectingDiagnosticsEventArgs)e);
 			}
 
 			// with no collector attached, report collection as finished right away
