@@ -128,7 +128,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
 
             mLog.Info("Uninstalling " + msiFile);
             var installProvider = new MsiInstallProvider(contentDirectory);
-            installProvider.Uninstall(msiFile, null, ownerWindowHandle, commandLineParms: CmdLineParms);
+            installProvider.Uninstall(msiFile, null, ownerWindowHandle, commandLineArgs: CmdLineParms);
         }
 
         public static void UninstallProductViaCommandLine(string productCode)
@@ -186,7 +186,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
             // No content directory is needed because the patch is removed by its code rather than
             // from a package file.
             var installProvider = new MsiInstallProvider("");
-            installProvider.Uninstall(null, patch, ownerWindowHandle, commandLineParms: CmdLineParms);
+            installProvider.Uninstall(null, patch, ownerWindowHandle, commandLineArgs: CmdLineParms);
         }
 
         #endregion Uninstall Methods

@@ -42,7 +42,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
         private IntPtr mPreviousOwnerWindowHandle  = IntPtr.Zero;
         private IntPtr mOwnerWindowHandle          = IntPtr.Zero;
 
-        private MsiNativeMethods.MsiInstallUIRecordHandler mPreviousUIRecordHandler;
+        private IntPtr mPreviousUIRecordHandler;
         private MsiNativeMethods.MsiInstallUILevel mPreviousUILevel;
         private MsiNativeMethods.MsiInstallUIRecordHandler mUIRecordHandler;
 
@@ -118,7 +118,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
 
         public void Dispose()
         {
-            MsiNativeMethods.MsiInstallUIRecordHandler unusedHandlerOut = null;
+            IntPtr unusedHandlerOut = IntPtr.Zero;
 
             // Restores the previous handler with an empty mask; the handler handed back, which is
             // ours, is discarded.
@@ -366,7 +366,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
 
                     mProgressChangedEventArgs.Direction = (forwardOrReverse == 0)
                         ? InstallProgressChangedEventArgs.ProgressDirection.Forward
-                        : InstallProgressChangedEventArgs.ProgressDirection.Reverse;
+                        : InstallProgressChangedEventArgs.ProgressDirection.Backward;
 
                     int feedbackInfo = int.Parse(parsedFields[3]);
                     int totalSteps = int.Parse(parsedFields[1]);

@@ -231,7 +231,16 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native {
 		public static extern uint MsiSetExternalUIRecord([MarshalAs(UnmanagedType.FunctionPtr)] MsiInstallUIRecordHandler handler,
 														 MsiInstallLogMode dwMessageFilter,
 														 IntPtr context,
-														 [MarshalAs(UnmanagedType.FunctionPtr)] ref MsiInstallUIRecordHandler ppuiPrevHandler);
+														 ref IntPtr ppuiPrevHandler);
+
+		/// <summary>
+		/// Puts back a handler that an earlier call handed out as ppuiPrevHandler.
+		/// </summary>
+		[DllImport(MsiApiDll, CharSet = CharSet.Auto)]
+		public static extern uint MsiSetExternalUIRecord(IntPtr handler,
+														 MsiInstallLogMode dwMessageFilter,
+														 IntPtr context,
+														 ref IntPtr ppuiPrevHandler);
 
 		/// <summary>
 		/// Returns the number of fields in an MSIHANDLE object.
@@ -533,6 +542,10 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native {
 		/// Hex 66f is 1647, returned when the patch code is not registered for the product.
 		/// </summary>
 		public static readonly uint ERROR_UNKNOWN_PATCH = (Convert.ToUInt32(Convert.ToUInt16("66f", 16)));
+		/// <summary>
+		/// Hex 648 is 1608, returned when the property is not known.
+		/// </summary>
+		public static readonly uint ERROR_UNKNOWN_PROPERTY = (Convert.ToUInt32(Convert.ToUInt16("648", 16)));
 		#endregion
 
 		#region MsiInstallProperty
@@ -1154,6 +1167,17 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native {
 		/// <param name="hRecord">Contains the handle to a valid record containing the data as outlined in the Values section.</param>
 		/// <returns>Zero if neither IDOK nor IDCANCEL is returned for INSTALLMESSAGE_USER; otherwise, 1.</returns>
 		public delegate int MsiInstallUIRecordHandler(IntPtr context, uint messageType, uint hRecord);
+
+		/// <summary>
+		/// What an external UI handler returns: 0 when it did not handle the message, else the
+		/// button pressed (the IDOK... values).
+		/// </summary>
+		public enum MsiActionResult {
+			None = 0,
+			Ok = 1,
+			Abort = 3,
+			Retry = 4
+		}
 		#endregion
 	}
 }

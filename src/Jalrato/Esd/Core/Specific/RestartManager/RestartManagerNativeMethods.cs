@@ -18,6 +18,16 @@ namespace Intuit.Jalrato.Esd.Core.Specific.RestartManager
 		public delegate void StatusCallback(uint nPercentComplete);
 
 		/// <summary>
+		/// Length of a session key, in characters, without the terminating null.
+		/// </summary>
+		public const int CCH_RM_SESSION_KEY = 32;
+
+		/// <summary>
+		/// 234: the array passed to RmGetList is too small.
+		/// </summary>
+		public const uint ERROR_MORE_DATA = 234;
+
+		/// <summary>
 		/// Called to start a new RM session. After called, we use the RM sessionHandle to register resources and then 
 		/// get a list of locked processes that hold onto those resources.
 		/// </summary>

@@ -3,9 +3,7 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
-using Intuit.Jalrato.Esd.Core.Common.Reporter;
 using Intuit.Jalrato.Esd.WinClient.Api.Install.Internal.Logging;
-using Intuit.Jalrato.Esd.WinClient.Api.Util;
 using Intuit.Jalrato.Map.Features.Reporter;
 
 namespace Intuit.Jalrato.Esd.WinClient.Api.Install

@@ -5,7 +5,6 @@ using System.Reflection;
 using Intuit.Jalrato.Esd.Core.Portable.Xml;
 using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.WinClient.Api.Install.Internal.Logging;
-using Intuit.Jalrato.Esd.WinClient.Api.Install.Internal.Utilities;
 
 namespace Intuit.Jalrato.Esd.WinClient.Api.Install
 {
