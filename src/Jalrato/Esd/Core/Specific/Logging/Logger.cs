@@ -41,9 +41,8 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Logging
                 }
                 DirectoryUtilities.CreateDirectoryIfMissing(DefaultLogDirectoryPath, AddEveryoneAllAccessDirectoryPermissions);
                 string logFullName = Path.Combine(DefaultLogDirectoryPath, DefaultLogFileName);
-                // Set before configuring: the configuration creates loggers of its own.
-                Initialized = true;
                 EsdLog4NetLog.Initialize(LogType.ToString(), logFullName, EsdLog4NetLog.GetDefaultDotNetXmlConfiguration(logFullName));
+                Initialized = true;
             }
         }
     }
