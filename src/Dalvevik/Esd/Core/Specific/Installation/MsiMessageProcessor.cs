@@ -8,6 +8,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Intuit.Tax.Installers.Setup;
+using MsiInterop = Intuit.Jalrato.Esd.Core.Specific.Native.MsiNativeMethods;
 
 namespace Intuit.Dalvevik.Esd.Core.Specific.Installation
 {
@@ -37,8 +38,8 @@ namespace Intuit.Dalvevik.Esd.Core.Specific.Installation
         private ManualResetEvent mResumeInstall = new ManualResetEvent(true);
         private IntPtr mPreviousOwnerWindowHandle = IntPtr.Zero;
         private IntPtr mOwnerWindowHandle = IntPtr.Zero;
-        private MsiInterop.MsiInstallUIRecordHandler mPreviousUIRecordHandler;
-        private MsiInterop.MsiInstallUIRecordHandler mUIRecordHandler;
+        private IntPtr mPreviousUIRecordHandler;
+        private MsiInterop.MsiInstallUIRecordPtrHandler mUIRecordHandler;
         private MsiInterop.MsiInstallUILevel mPreviousUILevel;
         /// <summary>
         /// A single instance is updated in place for the whole install and passed to every
@@ -70,7 +71,7 @@ namespace Intuit.Dalvevik.Esd.Core.Specific.Installation
             // The delegate is kept in a field so the garbage collector cannot reclaim it while
             // Windows Installer still holds it as a native callback; it must stay alive until
             // Dispose has restored the previous handler.
-            mUIRecordHandler = new MsiInterop.MsiInstallUIRecordHandler(OnExternalUIRecord);
+            mUIRecordHandler = new MsiInterop.MsiInstallUIRecordPtrHandler(OnExternalUIRecord);
 
             MsiInterop.MsiInstallUILevel uiLevel = MsiInterop.MsiInstallUILevel.None;
 
@@ -110,7 +111,7 @@ namespace Intuit.Dalvevik.Esd.Core.Specific.Installation
         /// </summary>
         public void Dispose()
         {
-            MsiInterop.MsiInstallUIRecordHandler Dummy = null;
+            IntPtr Dummy = IntPtr.Zero;
             // reset the msi handler back to whatever it was
             MsiInterop.MsiSetExternalUIRecord(mPreviousUIRecordHandler,
                                                 MsiInterop.MsiInstallLogMode.None,

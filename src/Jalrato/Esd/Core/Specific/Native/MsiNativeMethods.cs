@@ -250,6 +250,33 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native {
 		public static extern uint MsiRecordGetFieldCount(uint hRecord);
 
 		/// <summary>
+		/// The record calls for a handler that receives the record handle as an IntPtr.
+		/// </summary>
+		[DllImport(MsiApiDll)]
+		public static extern uint MsiRecordGetFieldCount(IntPtr hRecord);
+
+		[DllImport(MsiApiDll, CharSet = CharSet.Auto)]
+		public static extern uint MsiRecordGetString(IntPtr hRecord, uint iField, StringBuilder buffer, ref int buf);
+
+		[DllImport(MsiApiDll, CharSet = CharSet.Auto)]
+		public static extern uint MsiSetExternalUIRecord([MarshalAs(UnmanagedType.FunctionPtr)] MsiInstallUIRecordPtrHandler handler,
+														 MsiInstallLogMode dwMessageFilter,
+														 IntPtr context,
+														 ref IntPtr ppuiPrevHandler);
+
+		/// <summary>
+		/// Adds a source (folder or URL) to the source list of an installed product.
+		/// </summary>
+		[DllImport(MsiApiDll, CharSet = CharSet.Auto)]
+		public static extern uint MsiSourceListAddSource(string szProduct, string szUserName, uint dwReserved, string szSource);
+
+		/// <summary>
+		/// Installs or removes a whole installed product (INSTALLSTATE_ABSENT removes it).
+		/// </summary>
+		[DllImport(MsiApiDll, CharSet = CharSet.Auto)]
+		public static extern uint MsiConfigureProduct(string szProduct, MsiInstallLevel iInstallLevel, MsiInstallState eInstallState);
+
+		/// <summary>
 		/// Formats the fields of a record that contains a format string specifying the formatting of the other record fields.
 		/// </summary>
 		/// <param name="hInstall">Handle to the product being installed.</param>
@@ -1167,6 +1194,24 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native {
 		/// <param name="hRecord">Contains the handle to a valid record containing the data as outlined in the Values section.</param>
 		/// <returns>Zero if neither IDOK nor IDCANCEL is returned for INSTALLMESSAGE_USER; otherwise, 1.</returns>
 		public delegate int MsiInstallUIRecordHandler(IntPtr context, uint messageType, uint hRecord);
+
+		/// <summary>
+		/// The same handler, receiving the record handle as an IntPtr.
+		/// </summary>
+		public delegate int MsiInstallUIRecordPtrHandler(IntPtr context, uint messageType, IntPtr hRecord);
+
+		/// <summary>
+		/// What an external UI handler returns for the button pressed.
+		/// </summary>
+		public const int IDOK = 1, IDCANCEL = 2, IDRETRY = 4;
+
+		public enum MsiInstallLevel {
+			INSTALLLEVEL_DEFAULT = 0
+		}
+
+		public enum MsiInstallState {
+			INSTALLSTATE_ABSENT = 2
+		}
 
 		/// <summary>
 		/// What an external UI handler returns: 0 when it did not handle the message, else the
