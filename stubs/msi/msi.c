@@ -298,13 +298,13 @@ static unsigned int run(const char *product, props *package, const char *package
     if (log_path) log_file = fopen(log_path, (log_attrs & 1) ? "a" : "w");
     send_message(M_INITIALIZE, 0, 0, init);
     send_message(M_COMMONDATA, 0, 2, common);
-    if (cancelled(progress("0", "1000", "0", "0"))) { result = ERROR_INSTALL_USEREXIT; goto done; }
+    if (cancelled(progress("0", "100000", "0", "0"))) { result = ERROR_INSTALL_USEREXIT; goto done; }
     {
         const char *start[] = { "", remove ? "RemoveFiles" : "InstallFiles",
                                 remove ? "Removing files" : "Copying new files", "File: [1]" };
         if (cancelled(send_message(M_ACTIONSTART, 0, 3, start))) { result = ERROR_INSTALL_USEREXIT; goto done; }
     }
-    progress("1", "200", "1", "0");
+    progress("1", "20000", "1", "0");
     for (int tick = 0; tick < 5; tick++) {
         const char *data[] = { "", name ? name : product };
         if (tick == 2 && error && !remove) {

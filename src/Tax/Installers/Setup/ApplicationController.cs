@@ -12,6 +12,7 @@ using Intuit.Tax.Installers.Setup.Common;
 using Intuit.Tax.Installers.Setup.Delivery;
 using Intuit.Tax.Installers.Setup.Properties;
 using Intuit.Dalvevik.Esd.Core.Specific.Installation;
+using MsiInterop = Intuit.Jalrato.Esd.Core.Specific.Native.MsiNativeMethods;
 using Microsoft.Win32;
 
 namespace Intuit.Tax.Installers.Setup
