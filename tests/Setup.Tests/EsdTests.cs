@@ -10,27 +10,33 @@ namespace Setup.Tests
     public class EsdTests
     {
         // The Setup's user-initiated problem report (Alt+A) asks the install client for an
-        // appender before it shows the dialog.
+        // appender before it shows the dialog. Each report gets the log as written up to then.
         [Fact]
         public void ReportAppenderAttachesTheInstallClientLog()
         {
-            ProblemReport report = new ProblemReport(new Exception("failed"), new ProductInfo("Product", "Installer", "2012", "1.0"));
+            string first = AppendAndReadInstallLog();
+            string second = AppendAndReadInstallLog();
 
+            Assert.Equal(second.Split('\n').Length, first.Split('\n').Length + 1);
+            Assert.Contains("Adding the install logs", second.Substring(first.Length));
+        }
+
+        private static string AppendAndReadInstallLog()
+        {
+            ProblemReport report = new ProblemReport(new Exception("failed"), new ProductInfo("Product", "Installer", "2012", "1.0"));
             WinApi.ProblemReporter.CreateReportAppender().AppendToReport(report);
 
-            string log = null;
             for (AttachmentEnumerator e = report.Attachments; e.MoveNext(); )
             {
                 if (Path.GetFileName(e.Current.FullName) == "InstallLog.txt")
                 {
-                    log = e.Current.FullName;
+                    using (StreamReader reader = new StreamReader(new FileStream(e.Current.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    {
+                        return reader.ReadToEnd();
+                    }
                 }
             }
-            Assert.NotNull(log);
-            using (StreamReader reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-            {
-                Assert.Contains("Adding the install logs", reader.ReadToEnd());
-            }
+            throw new FileNotFoundException("InstallLog.txt is not attached.");
         }
 
         [Fact]
