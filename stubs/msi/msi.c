@@ -363,7 +363,7 @@ unsigned int MsiInstallProduct(const char *package_path, const char *cmdline)
 
     if (!package_path || access(package_path, R_OK) != 0) return ERROR_INSTALL_PACKAGE_OPEN_FAILED;
     props_read(package_path, &package);
-    if (!(product = props_get(&package, "ProductCode"))) { props_free(&package); return ERROR_INSTALL_PACKAGE_INVALID; }
+    if (!(product = props_get(&package, "ProductCode")) || !*product) { props_free(&package); return ERROR_INSTALL_PACKAGE_INVALID; }
     if ((remove || reinstall) && !product_read(product, &state)) result = ERROR_UNKNOWN_PRODUCT;
     else result = run(product, &package, package_path, cmdline, remove);
     if (remove || reinstall) props_free(&state);

@@ -7,8 +7,16 @@ using Xunit;
 
 namespace Setup.Tests
 {
+    // The stand-in's state (handler, log, state folder) is the process's, and its errors go to the
+    // Esd install log that other tests read: these run alone.
+    [CollectionDefinition("Msi", DisableParallelization = true)]
+    public class MsiCollection
+    {
+    }
+
     // Drives the Setup's MSI layer against the Windows Installer stand-in (stubs/msi), with the
     // installed products kept in a folder of this run.
+    [Collection("Msi")]
     public class MsiTests
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "msi-" + Guid.NewGuid().ToString("N"));

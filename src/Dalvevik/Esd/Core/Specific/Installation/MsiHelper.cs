@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Text;
+using Intuit.Jalrato.Esd.Core.Specific.Installation;
 using Intuit.Tax.Installers.Setup;
 using MsiInterop = Intuit.Jalrato.Esd.Core.Specific.Native.MsiNativeMethods;
 
@@ -71,13 +72,9 @@ namespace Intuit.Dalvevik.Esd.Core.Specific.Installation
             }
         }
 
-        /// <summary>
-        /// True when the installer knows the product in the machine context in state 5 (installed).
-        /// </summary>
         public static bool IsProductInstalled(string productCode)
         {
-            string state;
-            return GetProductInfo(productCode, MsiInterop.MsiInstallProperty.PRODUCTSTATE, out state) == MsiInterop.ERROR_SUCCESS && state == "5";
+            return Intuit.Jalrato.Esd.Core.Specific.Installation.MsiHelper.IsProductInstalled(productCode);
         }
 
         /// <summary>
@@ -85,43 +82,27 @@ namespace Intuit.Dalvevik.Esd.Core.Specific.Installation
         /// </summary>
         public static string GetProductInstallLocation(string productCode)
         {
-            string location;
-            uint ret = GetProductInfo(productCode, "InstallLocation", out location);
+            StringBuilder location = new StringBuilder(260);
+            uint length = (uint)location.Capacity;
+            uint ret = MsiInterop.MsiGetProductInfoEx(productCode, null, MsiInterop.MsiInstallContext.Machine, "InstallLocation", location, ref length);
+            if (ret == MsiInterop.ERROR_MORE_DATA)
+            {
+                location.EnsureCapacity((int)++length);
+                ret = MsiInterop.MsiGetProductInfoEx(productCode, null, MsiInterop.MsiInstallContext.Machine, "InstallLocation", location, ref length);
+            }
             if (ret != MsiInterop.ERROR_SUCCESS)
             {
                 throw new MsiException(ret, "Unable to read the install location of product " + productCode);
             }
-            return location;
-        }
-
-        private static uint GetProductInfo(string productCode, string property, out string value)
-        {
-            StringBuilder buffer = new StringBuilder(260);
-            uint length = (uint)buffer.Capacity;
-            uint ret = MsiInterop.MsiGetProductInfoEx(productCode, null, MsiInterop.MsiInstallContext.Machine, property, buffer, ref length);
-            if (ret == MsiInterop.ERROR_MORE_DATA)
-            {
-                buffer.EnsureCapacity((int)++length);
-                ret = MsiInterop.MsiGetProductInfoEx(productCode, null, MsiInterop.MsiInstallContext.Machine, property, buffer, ref length);
-            }
-            value = buffer.ToString();
-            return ret;
+            return location.ToString();
         }
 
         /// <summary>
-        /// Logs the installs that follow to logFile (appending); verbose adds the extra debugging output.
+        /// Logs the installs that follow to logFile; verbose adds the extra debugging output.
         /// </summary>
         public static void EnableMsiLogging(string logFile, bool verbose)
         {
-            MsiInterop.MsiInstallLogMode mode = MsiInterop.MsiInstallLogMode.FatalExit | MsiInterop.MsiInstallLogMode.Error |
-                MsiInterop.MsiInstallLogMode.Warning | MsiInterop.MsiInstallLogMode.User | MsiInterop.MsiInstallLogMode.Info |
-                MsiInterop.MsiInstallLogMode.ResolveSource | MsiInterop.MsiInstallLogMode.OutOfDiskSpace |
-                MsiInterop.MsiInstallLogMode.ActionStart | MsiInterop.MsiInstallLogMode.ActionData | MsiInterop.MsiInstallLogMode.CommonData;
-            if (verbose)
-            {
-                mode |= MsiInterop.MsiInstallLogMode.Verbose | MsiInterop.MsiInstallLogMode.ExtraDebug;
-            }
-            MsiInterop.MsiEnableLog(mode, logFile, MsiInterop.MsiInstallLogAttributes.Append | MsiInterop.MsiInstallLogAttributes.FlushEachLine);
+            Intuit.Jalrato.Esd.Core.Specific.Installation.MsiHelper.EnableMsiLogging(verbose ? InstallLoggingMode.Extended : InstallLoggingMode.Verbose, logFile);
         }
     }
 }
