@@ -138,6 +138,14 @@ static char *log_path;
 static unsigned int log_mode, log_attrs;
 static FILE *log_file;
 
+/* A Windows path as this system opens it: '\\' separators become '/'. */
+static char *unix_path(const char *path)
+{
+    char *copy = strdup(path);
+    for (char *c = copy; *c; c++) if (*c == '\\') *c = '/';
+    return copy;
+}
+
 int MsiSetInternalUI(int level, void **phwnd)
 {
     int previous = ui_level;
@@ -158,7 +166,7 @@ unsigned int MsiSetExternalUIRecord(record_handler h, unsigned int filter, void 
 unsigned int MsiEnableLog(unsigned int mode, const char *file, unsigned int attrs)
 {
     free(log_path);
-    log_path = file && *file && mode ? strdup(file) : NULL;
+    log_path = file && *file && mode ? unix_path(file) : NULL;
     log_mode = mode;
     log_attrs = attrs;
     return ERROR_SUCCESS;
@@ -352,22 +360,23 @@ done:
     return result;
 }
 
-unsigned int MsiInstallProduct(const char *package_path, const char *cmdline)
+unsigned int MsiInstallProduct(const char *windows_path, const char *cmdline)
 {
-    props package, state;
+    props package, state = { 0 };
     char value[256];
     unsigned int result;
     const char *product;
     int remove = cmdline_get(cmdline, "REMOVE", value, sizeof value) && !strcasecmp(value, "ALL");
     int reinstall = cmdline_get(cmdline, "REINSTALL", value, sizeof value);
+    char *package_path = windows_path ? unix_path(windows_path) : NULL;
 
-    if (!package_path || access(package_path, R_OK) != 0) return ERROR_INSTALL_PACKAGE_OPEN_FAILED;
-    props_read(package_path, &package);
-    if (!(product = props_get(&package, "ProductCode")) || !*product) { props_free(&package); return ERROR_INSTALL_PACKAGE_INVALID; }
-    if ((remove || reinstall) && !product_read(product, &state)) result = ERROR_UNKNOWN_PRODUCT;
+    if (!props_read(package_path, &package)) result = ERROR_INSTALL_PACKAGE_OPEN_FAILED;
+    else if (!(product = props_get(&package, "ProductCode")) || !*product) result = ERROR_INSTALL_PACKAGE_INVALID;
+    else if ((remove || reinstall) && !product_read(product, &state)) result = ERROR_UNKNOWN_PRODUCT;
     else result = run(product, &package, package_path, cmdline, remove);
-    if (remove || reinstall) props_free(&state);
+    props_free(&state);
     props_free(&package);
+    free(package_path);
     return result;
 }
 
