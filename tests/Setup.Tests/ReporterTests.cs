@@ -6,9 +6,12 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using Intuit.Jalrato.Map.Features.QuickBaseApi;
 using Intuit.Jalrato.Map.Features.Reporter;
+using Intuit.Jalrato.Map.Features.Reporter.UI.Winforms;
 using Xunit;
 
 namespace Setup.Tests
@@ -185,6 +188,63 @@ namespace Setup.Tests
             ReportSolution fallback = Check("D" + product, new[] { "0", "1", "", "", "0", "http://solutions.example/fallback" });
             Assert.True(fallback.IsDefaultSolution);
             Assert.Single(mServer.Query(QuickBaseServer.ReportsTable, 8, "D" + product));
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        private static void WaitUntil(Func<bool> condition)
+        {
+            Stopwatch time = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(time.Elapsed < TimeSpan.FromSeconds(30), "the dialog did not get there");
+                Thread.Sleep(100);
+            }
+        }
+
+        [Fact]
+        public void DialogChecksForASolutionThenSendsWithTheUsersEmail()
+        {
+            string product = "U" + Guid.NewGuid().ToString("N");
+            new QuickBaseClient(QuickBaseServer.Ticket).AddRecord(QuickBaseServer.SolutionsTable, new SortedList {
+                { "Error_Code", "1603" }, { "Product_Name", product }, { "Version", "1.0" }, { "Sub_Product_Name", "Installer" },
+                { "Release", "2012" }, { "Collect_More_Diagnostics", "1" }, { "Solution_URI", "http://solutions.example/u" } });
+            ProblemReport report = new ProblemReport(1603, new ProductInfo(product, "Installer", "2012", "1.0"));
+            QuickBaseReportSender sender = SetupSender(report);
+            IWinFormReportViewConfig config = new WinFormReportViewConfig();
+            config.CanCollectUserInfoWhenSolutionFound = true;
+            config.DefaultSelectionWhenSolutionNotFound = DefaultReportingBehavior.SendWithUserInfo;
+            ProblemReportView view = new ProblemReportView(config);
+            sender.AddReportField("Email_Address", view.EmailElementReference);
+            ProblemReportController controller = new ProblemReportController(view, report, sender);
+
+            Thread user = new Thread(() =>
+            {
+                WaitUntil(() => view.Visible);
+                view.BeginInvoke((MethodInvoker)delegate
+                {
+                    object page = Field<object>(view, "mInstructionsPage");
+                    Field<RadioButton>(page, "rbIdentified").Checked = true;
+                    TextBox email = Field<TextBox>(page, "mEmail");
+                    email.Text = "user@example.com";
+                    email.Modified = true;
+                    Field<Button>(view, "mSendButton").PerformClick();
+                });
+                Form progress = Field<Form>(view, "mProgressDialog");
+                Button close = Field<Button>(progress, "mCancel");
+                WaitUntil(() => progress.Visible && close.Text == "&Close");
+                progress.BeginInvoke((MethodInvoker)close.PerformClick);
+            });
+            user.Start();
+            controller.ShowModal(ProblemReportOperation.CheckForSolutionAndSend);
+            user.Join();
+
+            SortedList record = mServer.Query(QuickBaseServer.ReportsTable, 8, product).Single();
+            Assert.Equal("user@example.com", record["Email Address"]);
+            Assert.Equal("Report.zip", record["Report"]);
         }
 
         private class OverrideException : Exception, IReportErrorOverride
