@@ -17,7 +17,7 @@ using Xunit;
 namespace Setup.Tests
 {
     /// <summary>
-    /// Starts the QuickBase stand-in (stubs/quickbase) and points the client at it.
+    /// Starts the QuickBase stand-in (stubs/quickbase) and points the client at it (QUICKBASE_URL).
     /// </summary>
     public sealed class QuickBaseServer : IDisposable
     {
@@ -57,7 +57,17 @@ namespace Setup.Tests
         }
     }
 
-    public class ReporterTests : IClassFixture<QuickBaseServer>
+    /// <summary>
+    /// Test classes that talk to the QuickBase stand-in join this collection, so they share one
+    /// server (the client's address is process-wide) and run one after another.
+    /// </summary>
+    [CollectionDefinition("QuickBase")]
+    public class QuickBaseCollection : ICollectionFixture<QuickBaseServer>
+    {
+    }
+
+    [Collection("QuickBase")]
+    public class ReporterTests
     {
         private readonly QuickBaseServer mServer;
 
