@@ -164,7 +164,7 @@ namespace Intuit.Tax.Installers.Setup
             this.m_inputBox.Margin = new System.Windows.Forms.Padding(4);
             this.m_inputBox.Name = "m_inputBox";
             this.m_inputBox.NegateRegEx = true;
-            this.m_inputBox.RegularExpression = "[\\/:*?<>|]";
+            this.m_inputBox.RegularExpression = "[\\\\/:*?\"<>|]";
             this.m_inputBox.Size = new System.Drawing.Size(407, 22);
             this.m_inputBox.TabIndex = 0;
             this.m_inputBox.TextChanged += new System.EventHandler(this.CheckIfFoldernameValid);

@@ -45,8 +45,13 @@ namespace Intuit.Tax.Installers.Setup
 
         private void createButton_Click(object sender, EventArgs e)
         {
-            bool validName = true;
+            bool validName = m_inputBox.ValidContents();
             string normalizedName = m_inputBox.Text;
+            if (!validName)
+            {
+                m_errorInputLabel.Text = "Invalid Folder Name Specified";
+                m_errorInputLabel.Visible = true;
+            }
             DirectoryInfo parentDirectoryInfo = new DirectoryInfo(m_parentDirectoryFullPath);
             
             // Files count as well as folders, so an existing file with the typed name also blocks
@@ -57,6 +62,7 @@ namespace Intuit.Tax.Installers.Setup
                 //First check if the dir already exists
                 if (String.Compare(childInfo.Name, normalizedName, StringComparison.CurrentCultureIgnoreCase) == 0)
                 {
+                    m_errorInputLabel.Text = "Folder with that name already exists";
                     m_errorInputLabel.Visible = true;
                     validName = false;
                 }

@@ -170,10 +170,10 @@ namespace Intuit.Tax.Installers.Setup
                 {
 
                     // see if our path is good.
-                    if (pathLengthIsOK(PreviousInstallFolder + customInputText.newFolderName()))
+                    if (pathLengthIsOK(Path.Combine(PreviousInstallFolder, customInputText.newFolderName())))
                     {
                         // create the actual folder.
-                        DirectoryInfo dirInfo = new DirectoryInfo(PreviousInstallFolder + "\\" + customInputText.newFolderName());
+                        DirectoryInfo dirInfo = new DirectoryInfo(Path.Combine(PreviousInstallFolder, customInputText.newFolderName()));
                         // Create does nothing if the folder already exists.
                         dirInfo.Create();
 
@@ -187,9 +187,9 @@ namespace Intuit.Tax.Installers.Setup
                         done = false;
                     }
                 }
-                else
+                else if (dr != DialogResult.Retry)
                 {
-                    // result was cancel, just hide.
+                    // result was cancel, just hide. Retry (a refused name) shows the dialog again.
                     done = false;
                 }
             }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Threading;
-using Intuit.QDIFFramework;
-using Intuit.QDIFFramework.Diagnostics;
 using System.Reflection;
 using Intuit.Dalvevik.Esd.Core.Specific.Installation;
 using System.Diagnostics;
@@ -267,11 +265,13 @@ namespace Intuit.Tax.Installers.Setup
                  if (ApplicationUtils.isSwitchDefined("e"))
                 {
                     // With the "e" switch the bootstrapper's code is appended as digits, e.g. 1603
-                    // and "12" give 160312. The result no longer equals 1601, 1603 or 1605, so
-                    // both later branches that test those codes are skipped. If the joined text is
-                    // not a number or exceeds the int range, Convert.ToInt32 throws.
-                    cause.ErrorCode =
-                        (uint)Convert.ToInt32 (String .Format ("{0}",cause.ErrorCode) + ApplicationUtils.getBootStrapperErrorCode());
+                    // and "12" give 160312, on a copy: the catalogue's instance is shared. The result
+                    // no longer equals 1601, 1603 or 1605, so both later branches that test those
+                    // codes are skipped. If the joined text is not a number or exceeds the int
+                    // range, Convert.ToInt32 throws.
+                    cause = new InstallationError(
+                        (uint)Convert.ToInt32 (String .Format ("{0}",cause.ErrorCode) + ApplicationUtils.getBootStrapperErrorCode()),
+                        cause.ErrorDescription, cause.ErrorDetails, cause.ErrorSolutionURL);
                 }
             }
 

@@ -4,12 +4,8 @@ using System.Windows.Forms;
 using System.Net.Cache;
 
 using Intuit.Dalvevik.Esd.Core.Specific;
-using Intuit.Dalvevik.Esd.WinClient.Specific;
 using System.Diagnostics;
-using Intuit.Dalvevik.Esd.Core.Utils;
 using System.Threading;
-using Intuit.Dalvevik.Esd.Core.Network;
-using Intuit.Dalvevik.Esd.Core.Validation;
 using Intuit.Dalvevik.Esd.Core.Specific.Installation;
 
 namespace Intuit.Tax.Installers.Setup

@@ -65,7 +65,7 @@ namespace Intuit.Tax.Installers.Setup
             // 
             this.m_stateSuccessStatusLabel.AutoSize = true;
             this.m_stateSuccessStatusLabel.BackColor = System.Drawing.Color.White;
-            this.m_stateSuccessStatusLabel.Font = Intuit.Dalvevik.Esd.Core.Specific.FontManager.Instance.GetUIFont("Arial", 14, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.m_stateSuccessStatusLabel.Font = Intuit.Tax.Installers.Setup.FontManager.Instance.GetUIFont("Arial", 14, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.m_stateSuccessStatusLabel.ForeColor = System.Drawing.Color.FromArgb(0, 57, 166);
             this.m_stateSuccessStatusLabel.Location = new System.Drawing.Point(35, 26);
             this.m_stateSuccessStatusLabel.MaximumSize = new System.Drawing.Size(600, 0);
@@ -82,12 +82,12 @@ namespace Intuit.Tax.Installers.Setup
             this.m_launchButton.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.m_launchButton.BackColor = System.Drawing.Color.LightSkyBlue;
             this.m_launchButton.BorderColor = System.Drawing.Color.SteelBlue;
-            this.m_launchButton.BtnState = Intuit.Dalvevik.Esd.Core.Specific.BtnState.Normal;
+            this.m_launchButton.BtnState = Intuit.Tax.Installers.Setup.BtnState.Normal;
             this.m_launchButton.ButtonValue = ((object)(0));
             this.m_launchButton.Cursor = System.Windows.Forms.Cursors.Hand;
             this.m_launchButton.DrawTextTitle = true;
             this.m_launchButton.FocusRectangleEnabled = true;
-            this.m_launchButton.Font = Intuit.Dalvevik.Esd.Core.Specific.FontManager.Instance.GetUIFont("Arial", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.m_launchButton.Font = Intuit.Tax.Installers.Setup.FontManager.Instance.GetUIFont("Arial", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.m_launchButton.ForeColor = System.Drawing.Color.Black;
             this.m_launchButton.Image = null;
             this.m_launchButton.ImageBorderColor = System.Drawing.Color.SteelBlue;

@@ -70,7 +70,7 @@ namespace Intuit.Tax.Installers.Setup
             | AnchorStyles.Right)));
             this.m_updatesTextHeaderLabel.AutoSize = true;
             this.m_updatesTextHeaderLabel.BackColor = System.Drawing.Color.Transparent;
-            this.m_updatesTextHeaderLabel.Font = Intuit.Dalvevik.Esd.Core.Specific.FontManager.Instance.GetUIFont("Arial", 16, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.m_updatesTextHeaderLabel.Font = Intuit.Tax.Installers.Setup.FontManager.Instance.GetUIFont("Arial", 16, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.m_updatesTextHeaderLabel.ForeColor = System.Drawing.Color.FromArgb(0, 57, 166);
             this.m_updatesTextHeaderLabel.Location = new System.Drawing.Point(82, 38);
             this.m_updatesTextHeaderLabel.Name = "m_updatesTextHeaderLabel";
@@ -84,7 +84,7 @@ namespace Intuit.Tax.Installers.Setup
             | AnchorStyles.Right)));
             this.m_aboutProgramsLabel.AutoSize = true;
             this.m_aboutProgramsLabel.BackColor = System.Drawing.Color.Transparent;
-            this.m_aboutProgramsLabel.Font = Intuit.Dalvevik.Esd.Core.Specific.FontManager.Instance.GetUIFont("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.m_aboutProgramsLabel.Font = Intuit.Tax.Installers.Setup.FontManager.Instance.GetUIFont("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.m_aboutProgramsLabel.ForeColor = System.Drawing.Color.Black;
             this.m_aboutProgramsLabel.LinkArea = new System.Windows.Forms.LinkArea(160, 170);
             this.m_aboutProgramsLabel.Location = new System.Drawing.Point(92, 74);
@@ -105,7 +105,7 @@ namespace Intuit.Tax.Installers.Setup
             this.m_autoDnldDetails.AutoEllipsis = true;
             this.m_autoDnldDetails.AutoSize = true;
             this.m_autoDnldDetails.BackColor = System.Drawing.Color.Transparent;
-            this.m_autoDnldDetails.Font = Intuit.Dalvevik.Esd.Core.Specific.FontManager.Instance.GetUIFont("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.m_autoDnldDetails.Font = Intuit.Tax.Installers.Setup.FontManager.Instance.GetUIFont("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.m_autoDnldDetails.ForeColor = System.Drawing.Color.Black;
             this.m_autoDnldDetails.Location = new System.Drawing.Point(93, 173);
             this.m_autoDnldDetails.MaximumSize = new System.Drawing.Size(532, 0);
@@ -139,7 +139,7 @@ namespace Intuit.Tax.Installers.Setup
             this.m_autoDetailslinkLabel.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left) 
             | AnchorStyles.Right)));
             this.m_autoDetailslinkLabel.AutoSize = true;
-            this.m_autoDetailslinkLabel.Font = Intuit.Dalvevik.Esd.Core.Specific.FontManager.Instance.GetUIFont("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.m_autoDetailslinkLabel.Font = Intuit.Tax.Installers.Setup.FontManager.Instance.GetUIFont("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.m_autoDetailslinkLabel.ForeColor = System.Drawing.Color.Black;
             this.m_autoDetailslinkLabel.LinkArea = new System.Windows.Forms.LinkArea(132, 141);
             this.m_autoDetailslinkLabel.Location = new System.Drawing.Point(92, 227);

@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Intuit.Dalvevik.Esd.Core.Specific;
-using Intuit.Dalvevik.Esd.Core.Utils;
-using Intuit.Dalvevik.Esd.WinClient.Specific;
 
 namespace Intuit.Tax.Installers.Setup
 {
