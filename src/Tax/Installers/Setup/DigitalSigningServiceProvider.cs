@@ -200,6 +200,37 @@ namespace Intuit.Tax.Installers.Setup
             xmlDocument.Save(path);
         }
 
+        /// <summary>
+        /// True when the file carries the enveloped signature that SignXmlFile writes, over the
+        /// whole document, and it verifies against the installer's public key.
+        /// </summary>
+        public bool IsXmlFileSignatureValid(string path)
+        {
+            XmlDocument xmlDocument = new XmlDocument();
+            xmlDocument.PreserveWhitespace = true;
+            xmlDocument.Load(path);
+
+            XmlNodeList signatureNodes = xmlDocument.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl);
+            if (signatureNodes.Count != 1)
+            {
+                return false;
+            }
+
+            SignedXml signedXml = new SignedXml(xmlDocument);
+            signedXml.LoadXml((XmlElement)signatureNodes[0]);
+            if (signedXml.SignedInfo.References.Count != 1 || ((Reference)signedXml.SignedInfo.References[0]).Uri != "")
+            {
+                return false;
+            }
+
+            using (RSACryptoServiceProvider key = new RSACryptoServiceProvider(m_keySize))
+            {
+                key.PersistKeyInCsp = false;
+                key.FromXmlString(m_publicKeyXMLStr);
+                return signedXml.CheckSignature(key);
+            }
+        }
+
         #region Class members
         /// <summary>
         /// Object which will be used as a lock, when creating the singleton instance.
