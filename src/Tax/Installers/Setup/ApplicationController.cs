@@ -261,14 +261,14 @@ namespace Intuit.Tax.Installers.Setup
                     {
                         if (!digitalSigningProvider.IsXmlFileSignatureValid(ApplicationUtils.getConfigFilePath("config.xml")))
                         {
-                            InstallerUIController.ShowRuntimeErrorMessageBoxAndExit(this, "Installation configuration file is invalid", String.Format("TurboTax {0}", "2012"));
+                            configurationFileInvalid();
                             return;
                         }
                     }
                     catch (Exception ex)
                     {
                         Trace.WriteLine(string.Format("Error parsing installation configuration file: {0}", ex.Message));
-                        InstallerUIController.ShowRuntimeErrorMessageBoxAndExit(this, "Installation configuration file is invalid", String.Format("TurboTax {0}", "2012"));
+                        configurationFileInvalid();
                         return;
                     }
                 }
@@ -409,6 +409,20 @@ namespace Intuit.Tax.Installers.Setup
             }
 
             revertRestoreCheckPoint();
+        }
+
+        // the refusal of an unsigned config.xml: a message box, or in console output mode the console
+        private void configurationFileInvalid()
+        {
+            if (m_showUI)
+            {
+                InstallerUIController.ShowRuntimeErrorMessageBoxAndExit(this, "Installation configuration file is invalid", String.Format("TurboTax {0}", "2012"));
+            }
+            else
+            {
+                Console.WriteLine("Installation configuration file is invalid");
+                ExitApplication();
+            }
         }
 
         private void limitRestoreCheckPoint()
@@ -1075,6 +1089,11 @@ namespace Intuit.Tax.Installers.Setup
                     {
                         m_msiProgressAccum = 0;
                         m_currentMsiPackage = null;
+                        // call the finish handler if running in console output mode, if running in the UI mode, this is called after user clicks next
+                        if (!m_showUI)
+                        {
+                            installProcessFinished(sender, arg);
+                        }
                     }
                 }
             }

@@ -1088,12 +1088,12 @@ namespace Intuit.Tax.Installers.Setup
 
         public static int SilentlyUninstallMSIPackage( string msiGUID, string msiPath )
         {
-            // msiexec receives either the product GUID or, when the GUID is empty, the package
-            // path, followed by /qb for basic UI.
-            String arguments = "\"" + msiGUID + "\" /qb";
+            // msiexec removes (/x) either the product GUID or, when the GUID is empty, the
+            // package path, with /qb for basic UI.
+            String arguments = "/x \"" + msiGUID + "\" /qb";
             if ( String.IsNullOrEmpty( msiGUID ) )
             {
-                arguments = "\"" + msiPath + "\" /qb";
+                arguments = "/x \"" + msiPath + "\" /qb";
             }
             return launchExecutable( "msiexec.exe", arguments, true, false, true );
         }

@@ -238,8 +238,11 @@ namespace Intuit.Tax.Installers.Setup.Delivery
                 
                 try
                 {
-                    string displayName = "Engine Features";
-                    eStoreMapping.TryGetDisplayNameFromComponent(name, out displayName);
+                    string displayName;
+                    if (!eStoreMapping.TryGetDisplayNameFromComponent(name, out displayName))
+                    {
+                        displayName = "Engine Features";
+                    }
                     AddComponent(name, displayName);
                 }
                 catch (GeneralException ge)
