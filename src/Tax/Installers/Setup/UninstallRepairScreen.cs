@@ -52,13 +52,14 @@ namespace Intuit.Tax.Installers.Setup
         }
 
         /// <summary>
-        /// Repair goes to the next screen; Remove starts the uninstall on this screen.
+        /// Repair goes to the repair screen; Remove starts the uninstall on this screen, which the
+        /// controller follows with the next screen, the uninstall-complete one.
         /// </summary>
         protected override void nextButton_Click(object sender, EventArgs e)
         {
             if (m_repairOption.Checked)
             {
-                base.nextButton_Click(sender, e);
+                Owner.displayInstallerScreen(this, "RepairProgressScreen", false);
                 return;
             }
             m_repairOption.Enabled = false;
