@@ -8,8 +8,8 @@ namespace Intuit.Tax.Installers.Setup
 {
     /// <summary>
     /// First screen when the program is installed: Repair goes on to the repair screens; Remove
-    /// uninstalls it here, showing the progress in the bar tagged "RollbackProgress", until the
-    /// controller shows the uninstall-complete screen.
+    /// uninstalls it here, showing the progress in the bar tagged "RollbackProgress"; a full bar
+    /// goes on to the next screen, the uninstall-complete one.
     /// </summary>
     public class UninstallRepairScreen : InstallerScreen, IInstallProcessOwner
     {
@@ -52,8 +52,7 @@ namespace Intuit.Tax.Installers.Setup
         }
 
         /// <summary>
-        /// Repair goes to the repair screen; Remove starts the uninstall on this screen, which the
-        /// controller follows with the next screen, the uninstall-complete one.
+        /// Repair goes to the repair screen; Remove starts the uninstall on this screen.
         /// </summary>
         protected override void nextButton_Click(object sender, EventArgs e)
         {
@@ -95,6 +94,12 @@ namespace Intuit.Tax.Installers.Setup
             m_uninstallProgressBar.Refresh();
             if (!String.IsNullOrEmpty(arg.Description))
                 m_statusLabel.Text = arg.Description;
+            // A full bar ends the uninstall: the owner cleans up, then the next screen shows.
+            if (m_uninstallProgressBar.Value >= m_uninstallProgressBar.MaxValue)
+            {
+                installProcessFinished(obj, arg);
+                base.nextButton_Click(this, EventArgs.Empty);
+            }
         }
 
         public void installFilesInUseDetected(Object sender, FilesInUseDetectedEventArgs e)
