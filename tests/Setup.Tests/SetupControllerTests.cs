@@ -100,6 +100,13 @@ static class Behind {
 
         string InstallDir => Path.Combine(dir, "Program Files/Deluxe 2012");
 
+        // the restore-point limit the controller sets while it runs and takes back when it ends
+        bool RestorePointsLimited()
+        {
+            string values = Path.Combine(dir, "registry/LocalMachine/software/policies/microsoft/windows/installer/values.xml");
+            return File.Exists(values) && File.ReadAllText(values).Contains("LimitSystemRestoreCheckpointing");
+        }
+
         [Fact]
         public void InstallModeRefusesTheConfigAtTheSignatureCheck()
         {
@@ -113,6 +120,7 @@ static class Behind {
         public void RecacheCopiesThePackagesToTheCache()
         {
             Run(SetupExe, 0, "/r", "/c=" + Config());
+            Assert.False(RestorePointsLimited());
 
             Assert.Equal(new[] { "core.msi", "formset.msi" }, Directory.GetFiles(Path.Combine(dir, "ProgramData/MSI/TY12/Cache")).Select(Path.GetFileName).OrderBy(n => n));
         }

@@ -405,11 +405,12 @@ namespace Intuit.Tax.Installers.Setup
                 {
                     InstallerUIController.ShowRuntimeErrorMessageBoxAndExit(this, log, "ApplicationController Exception");
                 }
-                revertRestoreCheckPoint();
                 throw;
             }
-
-            revertRestoreCheckPoint();
+            finally
+            {
+                revertRestoreCheckPoint();
+            }
         }
 
         // the refusal of an unsigned config.xml: a message box, or in console output mode the console
