@@ -18,11 +18,11 @@ namespace Setup.Tests
     // the constructor does after it.
     public class SetupControllerTests
     {
-        const string Core = "{6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F01}", Formset = "{6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F02}";
+        internal const string Core = "{6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F01}", Formset = "{6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F02}";
         static readonly string SetupExe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Setup.exe");
-        static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
-        static readonly Lazy<string> BehindExe = new Lazy<string>(CompileBehind);
-        readonly string dir = Path.Combine(Path.GetTempPath(), "setup-" + Guid.NewGuid().ToString("N"));
+        internal static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
+        static readonly Lazy<string> BehindExe = new Lazy<string>(() => Compile("Behind", BehindSource));
+        internal readonly string dir = Path.Combine(Path.GetTempPath(), "setup-" + Guid.NewGuid().ToString("N"));
 
         const string BehindSource = @"
 using System; using System.Diagnostics; using System.Reflection; using System.Windows.Forms;
@@ -45,24 +45,26 @@ static class Behind {
     }
 }";
 
-        static string FindRoot(string d)
+        internal static string FindRoot(string d)
         {
             while (!Directory.Exists(Path.Combine(d, "stubs", "msi"))) d = Path.GetDirectoryName(d.TrimEnd('/'));
             return d;
         }
 
-        static string CompileBehind()
+        // a program beside Setup.exe, with its config (the stand-ins' dllmap)
+        internal static string Compile(string name, string source, string references = "")
         {
-            string src = Path.Combine(Path.GetDirectoryName(SetupExe), "Behind.cs"), exe = Path.ChangeExtension(src, ".exe");
-            File.WriteAllText(src, BehindSource);
-            Process p = Process.Start(new ProcessStartInfo("mcs", $"-nologo -out:\"{exe}\" -r:\"{SetupExe}\" -r:System.Windows.Forms \"{src}\"") { UseShellExecute = false });
+            string src = Path.Combine(Path.GetDirectoryName(SetupExe), name + ".cs"), exe = Path.ChangeExtension(src, ".exe");
+            File.WriteAllText(src, source);
+            Process p = Process.Start(new ProcessStartInfo("mcs", $"-nologo -out:\"{exe}\" -r:\"{SetupExe}\" -r:System.Windows.Forms {references} \"{src}\"") { UseShellExecute = false });
             p.WaitForExit();
             Assert.Equal(0, p.ExitCode);
+            File.Copy(SetupExe + ".config", exe + ".config", true);
             return exe;
         }
 
         // the shipped config.xml, with its folders in this test's folder and the packages listed last first
-        string Config(string name = "config.xml", string variables = "", string packages = null)
+        internal string Config(string name = "config.xml", string variables = "", string packages = null)
         {
             string text = File.ReadAllText(Path.Combine(Root, "src/Tax/Installers/Setup/config.xml"))
                 .Replace("/tmp/setup", dir).Replace("../../../../stubs/msi/packages/", Root + "/stubs/msi/packages/");
@@ -75,7 +77,10 @@ static class Behind {
             return Path.Combine(dir, name);
         }
 
-        string Run(string exe, int exitCode, params string[] args)
+        // the child's QuickBase stand-in (the problem reports of UI runs)
+        internal string QuickBaseUrl = "";
+
+        internal string Run(string exe, int exitCode, params string[] args)
         {
             var start = new ProcessStartInfo("mono", $"\"{exe}\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")))
             {
@@ -85,20 +90,31 @@ static class Behind {
             start.EnvironmentVariables["MSI_STUB_STATE"] = Path.Combine(dir, "msi");
             start.EnvironmentVariables["STUB_PROGRAMS_LOG"] = dir;
             start.EnvironmentVariables["STUB_UPDATE_SERVICE_DIR"] = Path.Combine(dir, "delivery");
+            start.EnvironmentVariables["QUICKBASE_URL"] = QuickBaseUrl;
             Process p = Process.Start(start);
-            string output = p.StandardOutput.ReadToEnd();
+            var output = p.StandardOutput.ReadToEndAsync();
+            if (!p.WaitForExit(180000)) p.Kill();
             p.WaitForExit();
-            Assert.True(exitCode == p.ExitCode, output);
-            return output;
+            Assert.True(exitCode == p.ExitCode, output.Result);
+            return output.Result;
         }
 
-        string Install(params string[] args) => Run(BehindExe.Value, 137, new[] { "/s", "/r" }.Concat(args).ToArray());
+        internal string Install(params string[] args) => Run(BehindExe.Value, 137, new[] { "/s", "/r" }.Concat(args).ToArray());
 
         string Registry(string key) => File.ReadAllText(Path.Combine(dir, "registry", key, "values.xml"));
 
-        string Product(string code) => File.ReadAllText(Path.Combine(dir, "msi", code + ".product"));
+        internal string Product(string code) => File.ReadAllText(Path.Combine(dir, "msi", code + ".product"));
 
-        string InstallDir => Path.Combine(dir, "Program Files/Deluxe 2012");
+        internal string InstallDir => Path.Combine(dir, "Program Files/Deluxe 2012");
+
+        // what the product's packages would have installed for the delivery registration
+        internal static void Descriptor(string installDir)
+        {
+            Directory.CreateDirectory(Path.Combine(installDir, "32bit"));
+            File.WriteAllText(Path.Combine(installDir, "32bit/app.ico"), "");
+            File.WriteAllText(Path.Combine(installDir, "32bit/banner.png"), "");
+            File.WriteAllText(Path.Combine(installDir, "32bit/SkinnableUX.xml"), $"<Application id=\"app12\" domain=\"D\" version=\"2012\"><UXSettings appIconLocation=\"{installDir}/32bit/app.ico\" bannerImageLocation=\"{installDir}/32bit/banner.png\"/></Application>");
+        }
 
         // the restore-point limit the controller sets while it runs and takes back when it ends
         bool RestorePointsLimited()
@@ -128,11 +144,7 @@ static class Behind {
         [Fact]
         public void InstallPathInstallsInOrderWritesTheSettingsThenTheLicenceLockRollsBack()
         {
-            // what the product's packages would have installed for the delivery registration
-            Directory.CreateDirectory(Path.Combine(InstallDir, "32bit"));
-            File.WriteAllText(Path.Combine(InstallDir, "32bit/app.ico"), "");
-            File.WriteAllText(Path.Combine(InstallDir, "32bit/banner.png"), "");
-            File.WriteAllText(Path.Combine(InstallDir, "32bit/SkinnableUX.xml"), $"<Application id=\"app12\" domain=\"D\" version=\"2012\"><UXSettings appIconLocation=\"{InstallDir}/32bit/app.ico\" bannerImageLocation=\"{InstallDir}/32bit/banner.png\"/></Application>");
+            Descriptor(InstallDir);
             string output = Install("/s=m", "/c=" + Config());
 
             Assert.True(output.IndexOf("Installing core.msi package") < output.IndexOf("Installing formset.msi package"), output);

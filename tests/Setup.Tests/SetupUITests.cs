@@ -1,0 +1,269 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Intuit.Dalvevik.Esd.Core.Specific.Installation;
+using Intuit.Tax.Installers.Setup;
+using Xunit;
+
+namespace Setup.Tests
+{
+    // The wizard's jobs, each run as a child process (UiDriver.exe) that starts the program as Main
+    // does ("start") or behind the config.xml signature check as SetupControllerTests' Behind.exe
+    // does ("behind"), while a script of this class plays the user on another thread: it finds
+    // controls by tag, clicks them and checks what the screens show.
+    [Collection("QuickBase")]
+    public class SetupUITests
+    {
+        const string DriverSource = "static class UiDriver { [System.STAThread] static int Main(string[] args) { return Setup.Tests.SetupUITests.Child(args); } }";
+        static readonly Lazy<string> Driver = new Lazy<string>(() => SetupControllerTests.Compile("UiDriver", DriverSource,
+            "-r:\"" + typeof(SetupUITests).Assembly.Location + "\""));
+        readonly QuickBaseServer mServer;
+        readonly SetupControllerTests setup = new SetupControllerTests();
+
+        public SetupUITests(QuickBaseServer server)
+        {
+            mServer = server;
+            setup.QuickBaseUrl = server.Url;
+        }
+
+        string RunUI(string script, string how, params string[] args) =>
+            setup.Run(Driver.Value, 0, new[] { script, how }.Concat(args).ToArray());
+
+        // ---- the child: the program on this thread, the script on another ----
+
+        static volatile Exception s_failure;
+
+        public static int Child(string[] args)
+        {
+            // behind the check: /r returns from the controller's constructor before it
+            string[] commandLine = (args[1] == "behind" ? new[] { "/r" } : new string[0]).Concat(args.Skip(2)).ToArray();
+            Trace.Listeners.Add(new ConsoleTraceListener());
+            ApplicationUtilsMediator.CommandMediator.Subscribe(ApplicationUtilsMediator.GetCommandLine, (s, e) => commandLine);
+            MethodInfo script = typeof(SetupUITests).GetMethod(args[0], BindingFlags.Static | BindingFlags.NonPublic);
+            Thread user = new Thread(() =>
+            {
+                try { script.Invoke(null, null); }
+                catch (TargetInvocationException e) { s_failure = e.InnerException; Console.WriteLine("SCRIPT FAILED: " + e.InnerException); Environment.Exit(3); }
+            }) { IsBackground = true };
+            user.Start();
+            if (args[1] == "start")
+            {
+                typeof(ApplicationUtils).Assembly.EntryPoint.Invoke(null, null);
+            }
+            else
+            {
+                // as the controller's constructor goes on after the signature check
+                Type t = typeof(ApplicationUtils).Assembly.GetType("Intuit.Tax.Installers.Setup.ApplicationController");
+                object controller = Activator.CreateInstance(t, true);
+                MsiHelper msi = new MsiHelper();
+                msi.ProgressChanged += (EventHandler<MsiProgressChangedEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<MsiProgressChangedEventArgs>), controller, "installProgressChanged");
+                msi.FilesInUseDetected += (EventHandler<FilesInUseDetectedEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<FilesInUseDetectedEventArgs>), controller, "installFilesInUseDetected");
+                t.GetField("m_msiInstallDriver", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, msi);
+                t.GetField("m_mode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, ApplicationMode.Install);
+                object ui = Activator.CreateInstance(t.Assembly.GetType("Intuit.Tax.Installers.Setup.InstallerUIController"), controller);
+                t.GetField("m_uiController", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, ui);
+                ui.GetType().GetMethod("runUI").Invoke(ui, null);
+            }
+            if (!user.Join(60000)) Console.WriteLine("SCRIPT DID NOT END");
+            return s_failure == null && !user.IsAlive ? 0 : 3;
+        }
+
+        static T Wait<T>(Func<T> find, string what) where T : class
+        {
+            for (int i = 0; i < 300; i++)
+            {
+                T found = null;
+                try { found = find(); } catch (InvalidOperationException) { }
+                if (found != null) return found;
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("Waited for " + what + "; forms: " + string.Join(", ", Forms().Select(f => f.GetType().Name)) + "; screen: " + Ui(() => Texts(Current())));
+        }
+
+        static Form[] Forms() => Application.OpenForms.Cast<Form>().ToArray();
+
+        static InstallerParentForm MainForm => Wait(() => Forms().OfType<InstallerParentForm>().FirstOrDefault(f => f.IsHandleCreated), "the main window");
+
+        static T Ui<T>(Func<T> f) => (T)MainForm.Invoke(f);
+
+        static void Do(Action a) => MainForm.BeginInvoke(a);
+
+        static InstallerScreen Current() => Find<InstallerScreen>(MainForm, c => true);
+
+        static T Find<T>(Control root, Func<T, bool> match) where T : Control
+        {
+            foreach (Control c in root.Controls)
+            {
+                T found = c as T != null && match((T)c) ? (T)c : Find(c, match);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        static Control Tagged(Control root, string tag) => Find<Control>(root, c => c.Tag as string == tag);
+
+        static string Texts(Control root) => root == null ? "" : string.Join("|", root.Controls.Cast<Control>()
+            .Where(c => c.Visible).Select(c => c is Label || c is ButtonBase ? c.Text : Texts(c)).Where(t => t.Length > 0));
+
+        /// <summary>Waits until the screen is shown, then returns its visible texts.</summary>
+        static string Screen(string name)
+        {
+            Wait(() => Ui(() => Current()?.ScreenName == name ? "" : null), name);
+            return Ui(() => Texts(Current()));
+        }
+
+        static void Click(string tag) => Do(() => ((Button)Tagged(Current(), tag)).PerformClick());
+
+        static Form Dialog(string type) => Wait(() => Forms().FirstOrDefault(f => f.GetType().Name == type && f.Visible), type);
+
+        /// <summary>Clicks a button of a modal dialog and waits until the dialog is closed.</summary>
+        static void ClickIn(Form dialog, Func<Button, bool> match)
+        {
+            dialog.BeginInvoke((Action)(() => Find(dialog, match).PerformClick()));
+            Wait(() => Ui(() => dialog.Visible ? null : ""), "the dialog to close");
+        }
+
+        // ---- the jobs ----
+
+        static void WalkTheWizardAndInstall()
+        {
+            Assert.Contains("Welcome to TurboTax 2012", Ui(() => Texts(MainForm)));
+            Screen("WelcomeScreen");
+            Click("Next");
+            Screen("UpdateOptionsScreen");
+            Do(() => Find<ComboBox>(Current(), c => true).SelectedIndex = 2);
+            Click("Next");
+            Assert.Contains("call customer service", Screen("CallForCDScreen"));
+            Click("Next");
+            Screen("DestinationFolder");
+            Click("Next");
+            string review = Screen("InstallPreflightCheck");
+            Assert.Contains("Deluxe 2012", review);
+            Click("Install");
+            Screen("MsiInstallProgress");
+            // the product's licence lock (TVM.dll) is not among the installed files
+            Form report = Dialog("ProblemReportView");
+            string error = Screen("InstallErrorRollbackScreen");
+            Assert.Contains("32767", error);
+            ClickIn(report, b => b.Text == "Cancel");
+            Click("Finish");
+        }
+
+        [Fact]
+        public void WizardWalksToTheInstallThenShowsTheLicenceLockError()
+        {
+            // the destination screen adds the product's home folder (TTAPPHOME) to the chosen one
+            string installDir = setup.InstallDir + "/Deluxe 2012";
+            SetupControllerTests.Descriptor(installDir);
+            RunUI(nameof(WalkTheWizardAndInstall), "behind", "/c=" + setup.Config());
+
+            Assert.Contains("InstallLocation=" + installDir, setup.Product(SetupControllerTests.Core));
+            Assert.Contains("TurnOffAutoDeliveryService", File.ReadAllText(Path.Combine(setup.dir, "delivery/app12.setting")));
+        }
+
+        static void RemoveTheProduct()
+        {
+            Screen("UninstallRepairScreen");
+            Do(() => ((RadioButton)Tagged(Current(), "Remove")).Checked = true);
+            Click("Next");
+            Assert.Contains("Uninstall Complete", Screen("UninstallCompleteScreen"));
+            Click("Done");
+        }
+
+        [Fact]
+        public void RemoveOnTheUninstallRepairScreenUninstallsThePackages()
+        {
+            string config = setup.Config();
+            setup.Install("/c=" + config);
+            RunUI(nameof(RemoveTheProduct), "start", "/u", "/c=" + config);
+
+            Assert.Empty(Directory.GetFiles(Path.Combine(setup.dir, "msi"), "*.product"));
+        }
+
+        static void RepairTheProduct()
+        {
+            Screen("UninstallRepairScreen");
+            Click("Next");
+            Assert.Contains("Your program has been repaired.", Screen("RepairCompleteScreen"));
+            Click("Done");
+        }
+
+        [Fact]
+        public void RepairReinstallsTheProductFromItsPackage()
+        {
+            string config = setup.Config();
+            setup.Install("/c=" + config);
+            string core = Path.Combine(setup.dir, "msi", SetupControllerTests.Core + ".product");
+            File.WriteAllText(core, File.ReadAllText(core).Replace("VersionString=12.0.100", "VersionString=0"));
+            RunUI(nameof(RepairTheProduct), "start", "/u", "/c=" + config);
+
+            Assert.Contains("VersionString=12.0.100", setup.Product(SetupControllerTests.Core));
+        }
+
+        static void LeaveTheWizard()
+        {
+            Screen("WelcomeScreen");
+            Click("Cancel");
+            Assert.Contains("Are You Sure You Want to Exit?", Screen("ExitScreen"));
+            Click("Back");
+            Screen("WelcomeScreen");
+            // the title bar's close button: the first click asks, the second leaves
+            Do(() => Find<FormControlBoxButton>(MainForm, b => b.Name == "m_exitButton").PerformClick());
+            Screen("ExitScreen");
+            Do(() => Find<FormControlBoxButton>(MainForm, b => b.Name == "m_exitButton").PerformClick());
+        }
+
+        [Fact]
+        public void CancelAndTheCloseButtonAskFirstThenLeaveWithoutInstalling()
+        {
+            RunUI(nameof(LeaveTheWizard), "behind", "/c=" + setup.Config());
+
+            Assert.False(Directory.Exists(Path.Combine(setup.dir, "msi")));
+        }
+
+        static void AnswerTheSecondInstall()
+        {
+            Form dialog = Dialog("MultipleInstanceDetectedDialog");
+            Assert.Contains("is already installed on this computer", dialog.Invoke((Func<string>)(() => Texts(dialog))) as string);
+            dialog.BeginInvoke((Action)(() => ((Button)Tagged(dialog, "Change")).PerformClick()));
+        }
+
+        [Fact]
+        public void InstallingAnInstalledProductOffersToChangeIt()
+        {
+            string config = setup.Config();
+            setup.Install("/c=" + config);
+            string output = RunUI(nameof(AnswerTheSecondInstall), "start", "/c=" + config);
+
+            Assert.DoesNotContain("Current Installer Screen", output);
+        }
+
+        static void ReportAProblem()
+        {
+            Screen("UninstallRepairScreen");
+            // Alt+A as the form receives it (KeyPreview)
+            Do(() => typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MainForm, new object[] { new KeyEventArgs(Keys.Alt | Keys.A) }));
+            Form report = Dialog("ProblemReportView");
+            report.Invoke((Action)(() => Find<RadioButton>(report, r => r.Text.Contains("anonymously")).Checked = true));
+            report.BeginInvoke((Action)(() => Find<Button>(report, b => b.Text == "&Send").PerformClick()));
+            Form progress = Dialog("ProgressDialog");
+            Wait(() => progress.Invoke((Func<Button>)(() => Find<Button>(progress, b => b.Text == "&Close"))) as Button, "the report to be sent");
+            ClickIn(progress, b => b.Text == "&Close");
+            Click("Cancel");
+            Click("Exit");
+        }
+
+        [Fact]
+        public void AltASendsAProblemReportOnRequest()
+        {
+            int before = mServer.Query(QuickBaseServer.ReportsTable, 16, "User initiated problem report.").Length;
+            RunUI(nameof(ReportAProblem), "start", "/u", "/c=" + setup.Config());
+
+            Assert.Equal(before + 1, mServer.Query(QuickBaseServer.ReportsTable, 16, "User initiated problem report.").Length);
+        }
+    }
+}
