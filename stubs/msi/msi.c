@@ -9,6 +9,8 @@
  *     ProductName=Example
  *     Error=1310      (optional: the file copy fails with this installer error; the error
  *                      message is sent again while the UI handler answers IDRETRY)
+ *     Fatal=1603      (optional: the file copy ends the install with a fatal-exit message
+ *                      carrying this error, and the install fails with 1603)
  * Installed products live in the folder named by MSI_STUB_STATE (default ./msi-state), one file
  * <ProductCode>.product of KEY=VALUE lines: the MsiGetProductInfoEx properties (State,
  * VersionString, InstalledProductName, InstallLocation, InstallSource, LocalPackage) and one
@@ -298,7 +300,7 @@ static unsigned int run(const char *product, props *package, const char *package
     props state;
     char value[2048], code[16];
     const char *name = props_get(package, "ProductName");
-    const char *error = props_get(package, "Error");
+    const char *error = props_get(package, "Error"), *fatal = props_get(package, "Fatal");
     const char *init[] = { "" }, *common[] = { "", "2", "1" };
     unsigned int result = ERROR_SUCCESS;
     int installed = product_read(product, &state);
@@ -315,6 +317,12 @@ static unsigned int run(const char *product, props *package, const char *package
     progress("1", "20000", "1", "0");
     for (int tick = 0; tick < 5; tick++) {
         const char *data[] = { "", name ? name : product };
+        if (tick == 2 && fatal && !remove) {
+            const char *err[] = { "Error [1]. The installation of [2] failed.", fatal, name ? name : product };
+            send_message(M_FATALEXIT, 0, 2, err);
+            result = ERROR_INSTALL_FAILURE;
+            goto done;
+        }
         if (tick == 2 && error && !remove) {
             const char *err[] = { "Error [1]. The installation of [2] failed.", error, name ? name : product };
             int answer;

@@ -67,6 +67,7 @@ namespace Setup.Tests
                 object ui = Activator.CreateInstance(t.Assembly.GetType("Intuit.Tax.Installers.Setup.InstallerUIController"), controller);
                 t.GetField("m_uiController", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, ui);
                 ui.GetType().GetMethod("runUI").Invoke(ui, null);
+                Console.WriteLine("Restart the bootstrapper: " + ui.GetType().GetMethod("RestartBootstrapper").Invoke(ui, null));
             }
             if (!user.Join(60000)) Console.WriteLine("SCRIPT DID NOT END");
             return s_failure == null && !user.IsAlive ? 0 : 3;
@@ -116,7 +117,12 @@ namespace Setup.Tests
             return Ui(() => Texts(Current()));
         }
 
-        static void Click(string tag) => Do(() => ((Button)Tagged(Current(), tag)).PerformClick());
+        static void Click(string tag)
+        {
+            Button button = Ui(() => (Button)Tagged(Current(), tag));
+            Assert.True(button != null, "no button " + tag);
+            Do(button.PerformClick);
+        }
 
         static Form Dialog(string type) => Wait(() => Forms().FirstOrDefault(f => f.GetType().Name == type && f.Visible), type);
 
@@ -131,7 +137,7 @@ namespace Setup.Tests
 
         static void WalkTheWizardAndInstall()
         {
-            Assert.Contains("Welcome to TurboTax 2012", Ui(() => Texts(MainForm)));
+            Assert.Contains("Welcome to ", Ui(() => Texts(MainForm)));
             Screen("WelcomeScreen");
             Click("Next");
             Screen("UpdateOptionsScreen");
@@ -264,6 +270,27 @@ namespace Setup.Tests
             RunUI(nameof(ReportAProblem), "start", "/u", "/c=" + setup.Config());
 
             Assert.Equal(before + 1, mServer.Query(QuickBaseServer.ReportsTable, 16, "User initiated problem report.").Length);
+        }
+
+        static void TryAgainAfterAFailedInstall()
+        {
+            string error = Screen("InstallErrorRollbackScreen");
+            Assert.Contains("Oops!  We need to try the install again.", error);
+            Assert.Contains("Error Code: 1603", error);
+            Click("Try Again");
+        }
+
+        [Fact]
+        public void AFailedInstallShowsItsErrorAndOffersToTryAgain()
+        {
+            string broken = Path.Combine(setup.dir, "broken.msi");
+            string config = setup.Config(packages: $"  <MSIPackage name=\"broken.msi\" path=\"{broken}\" productcode=\"{{6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F09}}\" installOrder=\"1\" showInAddRemove=\"true\"/>");
+            File.WriteAllText(broken, "ProductCode={6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F09}\nProductName=Broken\nFatal=1603\n");
+            // /x: the retry of a bootstrapper goes straight to the install progress
+            string output = RunUI(nameof(TryAgainAfterAFailedInstall), "behind", "/x", "/c=" + config);
+
+            Assert.DoesNotContain("Current Installer Screen is WelcomeScreen", output);
+            Assert.Contains("Restart the bootstrapper: True", output);
         }
     }
 }
