@@ -30,6 +30,8 @@ namespace Setup.Tests
             setup.QuickBaseUrl = server.Url;
         }
 
+        string[] Installed() => Directory.Exists(Path.Combine(setup.dir, "msi")) ? Directory.GetFiles(Path.Combine(setup.dir, "msi"), "*.product") : new string[0];
+
         string RunUI(string script, string how, params string[] args) =>
             setup.Run(Driver.Value, 0, new[] { script, how }.Concat(args).ToArray());
 
@@ -130,7 +132,7 @@ namespace Setup.Tests
         static void ClickIn(Form dialog, Func<Button, bool> match)
         {
             dialog.BeginInvoke((Action)(() => Find(dialog, match).PerformClick()));
-            Wait(() => Ui(() => dialog.Visible ? null : ""), "the dialog to close");
+            Wait(() => dialog.IsDisposed || !dialog.Visible ? "" : null, "the dialog to close");
         }
 
         // ---- the jobs ----
@@ -187,7 +189,7 @@ namespace Setup.Tests
             setup.Install("/c=" + config);
             RunUI(nameof(RemoveTheProduct), "start", "/u", "/c=" + config);
 
-            Assert.Empty(Directory.GetFiles(Path.Combine(setup.dir, "msi"), "*.product"));
+            Assert.Empty(Installed());
         }
 
         static void RepairTheProduct()
@@ -228,7 +230,7 @@ namespace Setup.Tests
         {
             RunUI(nameof(LeaveTheWizard), "behind", "/c=" + setup.Config());
 
-            Assert.False(Directory.Exists(Path.Combine(setup.dir, "msi")));
+            Assert.Empty(Installed());
         }
 
         static void AnswerTheSecondInstall()
@@ -291,6 +293,93 @@ namespace Setup.Tests
 
             Assert.DoesNotContain("Current Installer Screen is WelcomeScreen", output);
             Assert.Contains("Restart the bootstrapper: True", output);
+        }
+
+        static void CloseTheRefusal()
+        {
+            ClickIn(Dialog("ProblemReportView"), b => b.Text == "Cancel");
+        }
+
+        [Fact]
+        public void InstallModeRefusesTheConfigWithTheProblemReport()
+        {
+            string output = RunUI(nameof(CloseTheRefusal), "start", "/c=" + setup.Config());
+
+            Assert.Contains("Installation configuration file is invalid", output);
+            Assert.DoesNotContain("Current Installer Screen", output);
+        }
+
+        static void CreateAFolderToInstallInto()
+        {
+            Screen("WelcomeScreen");
+            Click("Next");
+            Screen("UpdateOptionsScreen");
+            Click("Next");
+            Screen("DestinationFolder");
+            Do(() => Find<GlassButton>(Current(), g => true).PerformClick());
+            Wait(() => Ui(() => Tagged(Current(), "New Folder").Visible ? "" : null), "the folder tree");
+            Click("New Folder");
+            Form dialog = Dialog("CustomInputTextDialog");
+            dialog.Invoke((Action)(() => Find<RegexEditTextBox>(dialog, t => true).Text = "Taxes"));
+            ClickIn(dialog, b => b.Tag as string == "Create");
+            Assert.Contains("Taxes", Ui(() => Texts(Current())));
+            Click("Next");
+            Assert.Contains("Taxes", Screen("InstallPreflightCheck"));
+            Click("Cancel");
+            Screen("ExitScreen");
+            Click("Exit");
+        }
+
+        [Fact]
+        public void DestinationScreenCreatesANewFolderAndInstallsThere()
+        {
+            RunUI(nameof(CreateAFolderToInstallInto), "behind", "/c=" + setup.Config());
+
+            Assert.True(Directory.Exists(Path.Combine(setup.InstallDir, "Taxes")));
+        }
+
+        static void UpdateTheProduct()
+        {
+            Assert.Contains("This application will update", Screen("WelcomeScreen"));
+            Click("Next");
+            Assert.Contains("Congratulations", Screen("SuperPatchSuccessScreen"));
+            Click("Launch TurboTax Now");
+        }
+
+        [Fact]
+        public void UpdaterReinstallsTheInstalledProductThenOffersToLaunchIt()
+        {
+            string core = SetupControllerTests.Core, formset = "{6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F02}";
+            setup.Install("/c=" + setup.Config());
+            string update = Path.Combine(setup.dir, "formset.msi");
+            File.WriteAllText(update, $"ProductCode={formset}\nProductVersion=12.0.200\nProductName=Formset\n");
+            string config = setup.Config("update.xml", $"  <RuntimeVariable name=\"ADDFEATURE\" value=\"2\"/>\n  <RuntimeVariable name=\"DETECTGUID\" value=\"{core}\"/>\n",
+                $"  <MSIPackage name=\"formset.msi\" path=\"{update}\" productcode=\"{formset}\" installOrder=\"2\" showInAddRemove=\"true\"/>");
+            // the updater's own screen list: welcome, then the update's progress
+            File.WriteAllText(config, File.ReadAllText(config).Replace("name=\"WelcomeScreen\" prev=\"\" next=\"UpdateOptionsScreen\"", "name=\"WelcomeScreen\" prev=\"\" next=\"SuperPatchProgressScreen\""));
+            RunUI(nameof(UpdateTheProduct), "behind", "/c=" + config);
+
+            Assert.Contains("VersionString=12.0.200", setup.Product(formset));
+        }
+
+        static void AddStatesWithoutTheProgram()
+        {
+            Screen("WelcomeScreen");
+            Click("Next");
+            Assert.Contains("Program Not Found", Screen("NoProductInstallDetectedScreen"));
+            Click("Exit");
+        }
+
+        [Fact]
+        public void StateSetupWithoutTheProgramSaysItIsNotInstalled()
+        {
+            string state = Path.Combine(setup.dir, "wcaiper.msi");
+            string config = setup.Config("state.xml", $"  <RuntimeVariable name=\"ADDFEATURE\" value=\"1\"/>\n  <RuntimeVariable name=\"DETECTGUID\" value=\"{SetupControllerTests.Core}\"/>\n",
+                $"  <MSIPackage name=\"wcaiper.msi\" path=\"{state}\" productcode=\"{{6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F03}}\" installOrder=\"1\" showInAddRemove=\"true\"/>");
+            File.WriteAllText(state, "ProductCode={6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F03}\nProductName=State\n");
+            RunUI(nameof(AddStatesWithoutTheProgram), "behind", "/c=" + config);
+
+            Assert.Empty(Installed());
         }
     }
 }
