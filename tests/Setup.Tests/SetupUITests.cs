@@ -381,5 +381,25 @@ namespace Setup.Tests
 
             Assert.Empty(Installed());
         }
+
+        static void RemoveWithVerboseLogging()
+        {
+            Screen("UninstallRepairScreen");
+            // Alt+L as the form receives it: a message box says verbose logging is on
+            Do(() => typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MainForm, new object[] { new KeyEventArgs(Keys.Alt | Keys.L) }));
+            ClickIn(Dialog("MessageBoxForm"), b => b.Text == "OK");
+            RemoveTheProduct();
+        }
+
+        [Fact]
+        public void AltLTurnsOnVerboseLogging()
+        {
+            string config = setup.Config();
+            setup.Install("/c=" + config);
+            RunUI(nameof(RemoveWithVerboseLogging), "start", "/u", "/c=" + config);
+
+            string log = File.ReadAllText(Path.Combine(ApplicationUtils.getLogFilesParentFolder(), "MSIGUILogging.txt"));
+            Assert.Contains(setup.dir, log);
+        }
     }
 }
