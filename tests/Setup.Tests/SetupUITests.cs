@@ -279,6 +279,8 @@ namespace Setup.Tests
             string error = Screen("InstallErrorRollbackScreen");
             Assert.Contains("Oops!  We need to try the install again.", error);
             Assert.Contains("Error Code: 1603", error);
+            // verbose logging (/l) shows the log folder's button
+            Click("Show Log Files");
             Click("Try Again");
         }
 
@@ -289,10 +291,12 @@ namespace Setup.Tests
             string config = setup.Config(packages: $"  <MSIPackage name=\"broken.msi\" path=\"{broken}\" productcode=\"{{6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F09}}\" installOrder=\"1\" showInAddRemove=\"true\"/>");
             File.WriteAllText(broken, "ProductCode={6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F09}\nProductName=Broken\nFatal=1603\n");
             // /x: the retry of a bootstrapper goes straight to the install progress
-            string output = RunUI(nameof(TryAgainAfterAFailedInstall), "behind", "/x", "/c=" + config);
+            string output = RunUI(nameof(TryAgainAfterAFailedInstall), "behind", "/x", "/l", "/c=" + config);
 
             Assert.DoesNotContain("Current Installer Screen is WelcomeScreen", output);
             Assert.Contains("Restart the bootstrapper: True", output);
+            // the log folder, under the common application data folder (Mono's argument parsing drops its backslashes)
+            Assert.Contains("explorer.exe " + Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), File.ReadAllText(Path.Combine(setup.dir, "programs.log")));
         }
 
         static void CloseTheRefusal()
