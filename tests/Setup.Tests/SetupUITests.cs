@@ -122,7 +122,7 @@ namespace Setup.Tests
         static void Click(string tag)
         {
             Button button = Ui(() => (Button)Tagged(Current(), tag));
-            Assert.True(button != null, "no button " + tag);
+            Assert.True(button != null && Ui(() => button.Visible && button.Enabled), "no button " + tag + " to click");
             Do(button.PerformClick);
         }
 

@@ -51,11 +51,13 @@ namespace Intuit.Tax.Installers.Setup
             m_buttonAreaBackground.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             m_buttonAreaBackground.Name = "m_buttonAreaBackground";
 
-            m_backButton = createButton("Back", 379, 1);
+            // Next stands where the screens put the button that takes its place (587), Back where
+            // they put a launch button (463).
+            m_backButton = createButton("Back", 463, 1);
             m_backButton.Click += backButton_Click;
-            m_nextButton = createButton("Next", 463, 0);
+            m_nextButton = createButton("Next", 587, 0);
             m_nextButton.Click += nextButton_Click;
-            m_cancelButton = createButton("Cancel", 587, 2);
+            m_cancelButton = createButton("Cancel", 379, 2);
             m_cancelButton.Click += cancelButton_Click;
             m_buttonAreaBackground.Controls.Add(m_nextButton);
             m_buttonAreaBackground.Controls.Add(m_backButton);
