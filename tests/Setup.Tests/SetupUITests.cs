@@ -143,6 +143,11 @@ namespace Setup.Tests
             Screen("WelcomeScreen");
             Click("Next");
             Screen("UpdateOptionsScreen");
+            // "Learn More" about the updater opens a floating window with the text
+            Do(() => typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Find<LinkLabel>(Current(), l => l.Visible && l.Text.Contains("Learn More")), new object[] { new LinkLabelLinkClickedEventArgs(null) }));
+            Form about = Dialog("FloatingInfoWindow");
+            Assert.Contains("anonymous system information", (string)about.Invoke((Func<string>)(() => Find<RichTextBox>(about, r => true).Text)));
+            ClickIn(about, b => b.Name == "m_exitButton");
             Do(() => Find<ComboBox>(Current(), c => true).SelectedIndex = 2);
             Click("Next");
             Assert.Contains("call customer service", Screen("CallForCDScreen"));
@@ -329,6 +334,13 @@ namespace Setup.Tests
             Assert.Contains("Taxes", Ui(() => Texts(Current())));
             Click("Next");
             Assert.Contains("Taxes", Screen("InstallPreflightCheck"));
+            // back to the folder, then to the default one
+            Click("Back");
+            Screen("DestinationFolder");
+            Click("Use Default");
+            Wait(() => Ui(() => Texts(Current()).Contains("Taxes") ? null : ""), "the default folder");
+            Click("Next");
+            Assert.DoesNotContain("Taxes", Screen("InstallPreflightCheck"));
             Click("Cancel");
             Screen("ExitScreen");
             Click("Exit");
