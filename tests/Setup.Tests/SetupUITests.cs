@@ -128,6 +128,9 @@ namespace Setup.Tests
 
         static Form Dialog(string type) => Wait(() => Forms().FirstOrDefault(f => f.GetType().Name == type && f.Visible), type);
 
+        static void ClickLink(Control root, string text) => root.BeginInvoke((Action)(() => typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(Find<LinkLabel>(root, l => l.Visible && l.Text.Contains(text)), new object[] { new LinkLabelLinkClickedEventArgs(null) })));
+
         /// <summary>Clicks a button of a modal dialog and waits until the dialog is closed.</summary>
         static void ClickIn(Form dialog, Func<Button, bool> match)
         {
@@ -144,7 +147,7 @@ namespace Setup.Tests
             Click("Next");
             Screen("UpdateOptionsScreen");
             // "Learn More" about the updater opens a floating window with the text
-            Do(() => typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Find<LinkLabel>(Current(), l => l.Visible && l.Text.Contains("Learn More")), new object[] { new LinkLabelLinkClickedEventArgs(null) }));
+            ClickLink(Ui(() => Current()), "Learn More");
             Form about = Dialog("FloatingInfoWindow");
             Assert.Contains("anonymous system information", (string)about.Invoke((Func<string>)(() => Find<RichTextBox>(about, r => true).Text)));
             ClickIn(about, b => b.Name == "m_exitButton");
@@ -261,6 +264,16 @@ namespace Setup.Tests
             // Alt+A as the form receives it (KeyPreview)
             Do(() => typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MainForm, new object[] { new KeyEventArgs(Keys.Alt | Keys.A) }));
             Form report = Dialog("ProblemReportView");
+            // what the report holds: the install client's log among the attachments
+            ClickLink(report, "View report contents");
+            Form contents = Dialog("ReportContentsForm");
+            string tree = (string)contents.Invoke((Func<string>)(() => string.Join("|", Find<TreeView>(contents, t => true).Nodes[0].Nodes.Cast<TreeNode>()
+                .Select(n => n.Text + ":" + string.Join(",", n.Nodes.Cast<TreeNode>().Select(c => c.Text))))));
+            Assert.Contains("Installed Products:", tree);
+            Assert.Matches("Attachments:.*/Install/Log/InstallLog.txt", tree);
+            ClickIn(contents, b => b.DialogResult == DialogResult.OK);
+            ClickLink(report, "Privacy");
+            ClickIn(Dialog("PrivacyForm"), b => b.DialogResult == DialogResult.OK);
             report.Invoke((Action)(() => Find<RadioButton>(report, r => r.Text.Contains("anonymously")).Checked = true));
             report.BeginInvoke((Action)(() => Find<Button>(report, b => b.Text == "&Send").PerformClick()));
             Form progress = Dialog("ProgressDialog");
