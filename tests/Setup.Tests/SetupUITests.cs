@@ -341,7 +341,14 @@ namespace Setup.Tests
             Do(() => Find<GlassButton>(Current(), g => true).PerformClick());
             Wait(() => Ui(() => Tagged(Current(), "New Folder").Visible ? "" : null), "the folder tree");
             Click("New Folder");
+            // a location over 80 characters is refused with a message, then the name is asked again
             Form dialog = Dialog("CustomInputTextDialog");
+            dialog.Invoke((Action)(() => Find<RegexEditTextBox>(dialog, t => true).Text = new string('x', 80)));
+            dialog.BeginInvoke((Action)(() => Find<Button>(dialog, b => b.Tag as string == "Create").PerformClick()));
+            Form error = Dialog("CustomErrorMessageBox");
+            Assert.Contains("cannot exceed 80 characters", (string)error.Invoke((Func<string>)(() => Texts(error))));
+            ClickIn(error, b => b.Tag as string == "OK");
+            dialog = Dialog("CustomInputTextDialog");
             dialog.Invoke((Action)(() => Find<RegexEditTextBox>(dialog, t => true).Text = "Taxes"));
             ClickIn(dialog, b => b.Tag as string == "Create");
             Assert.Contains("Taxes", Ui(() => Texts(Current())));
