@@ -52,9 +52,10 @@ namespace Setup.Tests
                 catch (TargetInvocationException e) { s_failure = e.InnerException; Console.WriteLine("SCRIPT FAILED: " + e.InnerException); Environment.Exit(3); }
             }) { IsBackground = true };
             user.Start();
+            int exitCode = 0;
             if (args[1] == "start")
             {
-                typeof(ApplicationUtils).Assembly.EntryPoint.Invoke(null, null);
+                exitCode = (int)typeof(ApplicationUtils).Assembly.EntryPoint.Invoke(null, null);
             }
             else
             {
@@ -72,7 +73,7 @@ namespace Setup.Tests
                 Console.WriteLine("Restart the bootstrapper: " + ui.GetType().GetMethod("RestartBootstrapper").Invoke(ui, null));
             }
             if (!user.Join(60000)) Console.WriteLine("SCRIPT DID NOT END");
-            return s_failure == null && !user.IsAlive ? 0 : 3;
+            return s_failure == null && !user.IsAlive ? exitCode : 3;
         }
 
         static T Wait<T>(Func<T> find, string what) where T : class
@@ -84,7 +85,9 @@ namespace Setup.Tests
                 if (found != null) return found;
                 Thread.Sleep(100);
             }
-            throw new TimeoutException("Waited for " + what + "; forms: " + string.Join(", ", Forms().Select(f => f.GetType().Name)) + "; screen: " + Ui(() => Texts(Current())));
+            Form main = Forms().OfType<InstallerParentForm>().FirstOrDefault();
+            throw new TimeoutException("Waited for " + what + "; forms: " + string.Join(", ", Forms().Select(f => f.GetType().Name))
+                + "; screen: " + (main == null ? "" : main.Invoke((Func<string>)(() => Texts(Current())))));
         }
 
         static Form[] Forms() => Application.OpenForms.Cast<Form>().ToArray();
