@@ -16,6 +16,8 @@ namespace Intuit.Tax.Installers.Setup
     using System.Threading;
     using System.Windows.Forms;
     using Microsoft.Win32;
+    using Advapi32NativeMethods = Intuit.Jalrato.Esd.Core.Specific.Native.Advapi32NativeMethods;
+    using Kernel32NativeMethods = Intuit.Jalrato.Esd.Core.Specific.Native.Kernel32NativeMethods;
 
     public static class ApplicationUtils
     {

@@ -5,7 +5,7 @@ using System.Text;
 namespace Intuit.Jalrato.Esd.Core.Specific.Native
 {
     /// <summary>
-    /// Holds the definitions of the native kernel32 functions the Esd classes use.
+    /// Holds the definitions of the native kernel32 functions the Esd classes and the Setup use.
     /// </summary>
     [CLSCompliant(false)]
     public static class Kernel32NativeMethods
@@ -34,6 +34,9 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native
 
         [DllImport("kernel32.dll", SetLastError = true)]
         public static extern IntPtr OpenProcess(uint dwDesiredAccess, [MarshalAs(UnmanagedType.Bool)] bool bInheritHandle, uint dwProcessId);
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+        public static extern uint GetWindowsDirectory(StringBuilder lpBuffer, uint uSize);
 
         /// <summary>
         /// The RESTART_* flags of RegisterApplicationRestart.
