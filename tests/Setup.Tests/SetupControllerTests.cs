@@ -13,37 +13,15 @@ namespace Setup.Tests
 {
     // The Setup program's jobs as Main joins them, each run as a child process (silent modes end
     // with Process.Kill) with its registry, installed products and logs in a folder of the test.
-    // The install path runs behind the config.xml signature check through Behind.exe: the
-    // controller is made with /r added, which returns before the check, then wired and started as
-    // the constructor does after it.
+    // The install path runs behind the config.xml signature check through UiDriver.exe
+    // (SetupUITests.Child, "silent"): the controller is made with /r added, which returns before
+    // the check, then wired and started as the constructor does after it.
     public class SetupControllerTests
     {
         internal const string Core = "{6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F01}", Formset = "{6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F02}";
         static readonly string SetupExe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Setup.exe");
         internal static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
-        static readonly Lazy<string> BehindExe = new Lazy<string>(() => Compile("Behind", BehindSource));
         internal readonly string dir = Path.Combine(Path.GetTempPath(), "setup-" + Guid.NewGuid().ToString("N"));
-
-        const string BehindSource = @"
-using System; using System.Diagnostics; using System.Reflection; using System.Windows.Forms;
-using Intuit.Tax.Installers.Setup; using Intuit.Dalvevik.Esd.Core.Specific.Installation;
-static class Behind {
-    static string[] s_args;
-    static object CommandLine(object sender, EventArgs e) { return s_args; }
-    [STAThread] static void Main(string[] args) {
-        s_args = args;
-        Trace.Listeners.Add(new ConsoleTraceListener());
-        ApplicationUtilsMediator.CommandMediator.Subscribe(ApplicationUtilsMediator.GetCommandLine, CommandLine);
-        Type t = typeof(ApplicationUtils).Assembly.GetType(""Intuit.Tax.Installers.Setup.ApplicationController"");
-        object controller = Activator.CreateInstance(t, true);
-        MsiHelper msi = new MsiHelper();
-        msi.ProgressChanged += (EventHandler<MsiProgressChangedEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<MsiProgressChangedEventArgs>), controller, ""installProgressChanged"");
-        msi.FilesInUseDetected += (EventHandler<FilesInUseDetectedEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<FilesInUseDetectedEventArgs>), controller, ""installFilesInUseDetected"");
-        t.GetField(""m_msiInstallDriver"", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, msi);
-        t.GetField(""m_taskBarIcon"", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, new NotifyIcon());
-        t.GetMethod(""startInstallProcess"").Invoke(controller, null);
-    }
-}";
 
         internal static string FindRoot(string d)
         {
@@ -99,7 +77,7 @@ static class Behind {
             return output.Result;
         }
 
-        internal string Install(params string[] args) => Run(BehindExe.Value, 137, new[] { "/s", "/r" }.Concat(args).ToArray());
+        internal string Install(params string[] args) => Run(SetupUITests.Driver.Value, 137, new[] { "-", "silent", "/s" }.Concat(args).ToArray());
 
         string Registry(string key) => File.ReadAllText(Path.Combine(dir, "registry", key, "values.xml"));
 

@@ -12,14 +12,15 @@ using Xunit;
 namespace Setup.Tests
 {
     // The wizard's jobs, each run as a child process (UiDriver.exe) that starts the program as Main
-    // does ("start") or behind the config.xml signature check as SetupControllerTests' Behind.exe
-    // does ("behind"), while a script of this class plays the user on another thread: it finds
-    // controls by tag, clicks them and checks what the screens show.
+    // does ("start") or behind the config.xml signature check ("behind"; "silent" is the silent
+    // install behind it, which SetupControllerTests runs), while a script of this class ("-" for
+    // none) plays the user on another thread: it finds controls by tag, clicks them and checks
+    // what the screens show.
     [Collection("QuickBase")]
     public class SetupUITests
     {
         const string DriverSource = "static class UiDriver { [System.STAThread] static int Main(string[] args) { return Setup.Tests.SetupUITests.Child(args); } }";
-        static readonly Lazy<string> Driver = new Lazy<string>(() => SetupControllerTests.Compile("UiDriver", DriverSource,
+        internal static readonly Lazy<string> Driver = new Lazy<string>(() => SetupControllerTests.Compile("UiDriver", DriverSource,
             "-r:\"" + typeof(SetupUITests).Assembly.Location + "\""));
         readonly QuickBaseServer mServer;
         readonly SetupControllerTests setup = new SetupControllerTests();
@@ -42,13 +43,13 @@ namespace Setup.Tests
         public static int Child(string[] args)
         {
             // behind the check: /r returns from the controller's constructor before it
-            string[] commandLine = (args[1] == "behind" ? new[] { "/r" } : new string[0]).Concat(args.Skip(2)).ToArray();
+            string[] commandLine = (args[1] == "start" ? new string[0] : new[] { "/r" }).Concat(args.Skip(2)).ToArray();
             Trace.Listeners.Add(new ConsoleTraceListener());
             ApplicationUtilsMediator.CommandMediator.Subscribe(ApplicationUtilsMediator.GetCommandLine, (s, e) => commandLine);
             MethodInfo script = typeof(SetupUITests).GetMethod(args[0], BindingFlags.Static | BindingFlags.NonPublic);
             Thread user = new Thread(() =>
             {
-                try { script.Invoke(null, null); }
+                try { script?.Invoke(null, null); }
                 catch (TargetInvocationException e) { s_failure = e.InnerException; Console.WriteLine("SCRIPT FAILED: " + e.InnerException); Environment.Exit(3); }
             }) { IsBackground = true };
             user.Start();
@@ -66,11 +67,19 @@ namespace Setup.Tests
                 msi.ProgressChanged += (EventHandler<MsiProgressChangedEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<MsiProgressChangedEventArgs>), controller, "installProgressChanged");
                 msi.FilesInUseDetected += (EventHandler<FilesInUseDetectedEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<FilesInUseDetectedEventArgs>), controller, "installFilesInUseDetected");
                 t.GetField("m_msiInstallDriver", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, msi);
-                t.GetField("m_mode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, ApplicationMode.Install);
-                object ui = Activator.CreateInstance(t.Assembly.GetType("Intuit.Tax.Installers.Setup.InstallerUIController"), controller);
-                t.GetField("m_uiController", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, ui);
-                ui.GetType().GetMethod("runUI").Invoke(ui, null);
-                Console.WriteLine("Restart the bootstrapper: " + ui.GetType().GetMethod("RestartBootstrapper").Invoke(ui, null));
+                if (args[1] == "silent")
+                {
+                    t.GetField("m_taskBarIcon", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, new NotifyIcon());
+                    t.GetMethod("startInstallProcess").Invoke(controller, null);
+                }
+                else
+                {
+                    t.GetField("m_mode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, ApplicationMode.Install);
+                    object ui = Activator.CreateInstance(t.Assembly.GetType("Intuit.Tax.Installers.Setup.InstallerUIController"), controller);
+                    t.GetField("m_uiController", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, ui);
+                    ui.GetType().GetMethod("runUI").Invoke(ui, null);
+                    Console.WriteLine("Restart the bootstrapper: " + ui.GetType().GetMethod("RestartBootstrapper").Invoke(ui, null));
+                }
             }
             if (!user.Join(60000)) Console.WriteLine("SCRIPT DID NOT END");
             return s_failure == null && !user.IsAlive ? exitCode : 3;
