@@ -79,6 +79,14 @@ namespace Setup.Tests
 
         internal string Install(params string[] args) => Run(SetupUITests.Driver.Value, 137, new[] { "-", "silent", "/s" }.Concat(args).ToArray());
 
+        // an installed product: the silent install, then its packages installed again through the
+        // MSI stand-in, as the licence lock's rollback removed them
+        internal void InstallAndKeep(string config)
+        {
+            Install("/c=" + config);
+            Run(SetupUITests.Driver.Value, 0, "-", "msi", InstallDir, Root + "/stubs/msi/packages/core.msi", Root + "/stubs/msi/packages/formset.msi");
+        }
+
         string Registry(string key) => File.ReadAllText(Path.Combine(dir, "registry", key, "values.xml"));
 
         internal string Product(string code) => File.ReadAllText(Path.Combine(dir, "msi", code + ".product"));
@@ -126,8 +134,6 @@ namespace Setup.Tests
             string output = Install("/s=m", "/c=" + Config());
 
             Assert.True(output.IndexOf("Installing core.msi package") < output.IndexOf("Installing formset.msi package"), output);
-            Assert.Contains("InstallLocation=" + InstallDir, Product(Core));
-            Assert.Contains("InstallLocation=" + InstallDir, Product(Formset));
             Assert.Contains(InstallDir + "/32bit/Setup.exe", Registry("LocalMachine/software/setup/ty12per"));
             Assert.Equal(new[] { "[Connection]", "ConnectionPref=0" }, File.ReadAllLines(Path.Combine(InstallDir, "32bit/perwin.ini")));
             XmlDocument saved = new XmlDocument();
@@ -139,13 +145,14 @@ namespace Setup.Tests
             Assert.Contains("TurnOffAutoDeliveryService", File.ReadAllText(Path.Combine(dir, "delivery/app12.setting")));
             // no TVM.dll in the installed files: the licence lock fails and every package is removed
             Assert.Contains($"msiexec.exe /x {Core} /qb\nmsiexec.exe /x {Formset} /qb", File.ReadAllText(Path.Combine(dir, "programs.log")));
+            Assert.Empty(Directory.GetFiles(Path.Combine(dir, "msi"), "*.product"));
         }
 
         [Fact]
         public void SilentUninstallRemovesThePackagesAndTheProductsTraces()
         {
             string config = Config();
-            Install("/c=" + config);
+            InstallAndKeep(config);
             Run(SetupExe, 137, "/s", "/u", "/c=" + config);
 
             Assert.Empty(Directory.GetFiles(Path.Combine(dir, "msi"), "*.product"));
@@ -156,7 +163,7 @@ namespace Setup.Tests
         [Fact]
         public void StateModuleInstallsIntoTheDetectedProductAndJoinsItsConfig()
         {
-            Install("/c=" + Config());
+            InstallAndKeep(Config());
             string state = Path.Combine(dir, "wcaiper.msi");
             File.WriteAllText(state, "ProductCode={6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F03}\nProductVersion=12.0.100\nProductName=State\n");
             string config = Config("state.xml", $"  <RuntimeVariable name=\"ADDFEATURE\" value=\"1\"/>\n  <RuntimeVariable name=\"DETECTGUID\" value=\"{Core}\"/>\n",
@@ -172,7 +179,7 @@ namespace Setup.Tests
         [Fact]
         public void UpdateReinstallsTheInstalledProductFromTheNewPackage()
         {
-            Install("/c=" + Config());
+            InstallAndKeep(Config());
             string update = Path.Combine(dir, "formset.msi");
             File.WriteAllText(update, $"ProductCode={Formset}\nProductVersion=12.0.200\nProductName=Formset\n");
             string config = Config("update.xml", $"  <RuntimeVariable name=\"ADDFEATURE\" value=\"2\"/>\n  <RuntimeVariable name=\"DETECTGUID\" value=\"{Core}\"/>\n",
@@ -186,12 +193,12 @@ namespace Setup.Tests
         public void FlushRemovesTheInstalledPackagesBeforeInstallingThemAgain()
         {
             string config = Config();
-            Install("/c=" + config);
+            InstallAndKeep(config);
             string output = Install("/f", "/c=" + config);
 
             Assert.Contains("Flush installing core.msi", output);
-            Assert.Contains("Flush installing formset.msi", output);
-            Assert.Contains("InstallLocation=" + InstallDir, Product(Formset));
+            Assert.True(output.IndexOf("Flush installing formset.msi") < output.IndexOf("Installing core.msi package"), output);
+            Assert.DoesNotContain("Unable to flush", output);
         }
 
         [Fact]

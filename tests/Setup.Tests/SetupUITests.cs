@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Intuit.Dalvevik.Esd.Core.Specific.Installation;
@@ -13,9 +14,9 @@ namespace Setup.Tests
 {
     // The wizard's jobs, each run as a child process (UiDriver.exe) that starts the program as Main
     // does ("start") or behind the config.xml signature check ("behind"; "silent" is the silent
-    // install behind it, which SetupControllerTests runs), while a script of this class ("-" for
-    // none) plays the user on another thread: it finds controls by tag, clicks them and checks
-    // what the screens show.
+    // install behind it, which SetupControllerTests runs; "msi" installs packages through the MSI
+    // stand-in alone), while a script of this class ("-" for none) plays the user on another
+    // thread: it finds controls by tag, clicks them and checks what the screens show.
     [Collection("QuickBase")]
     public class SetupUITests
     {
@@ -40,8 +41,12 @@ namespace Setup.Tests
 
         static volatile Exception s_failure;
 
+        [DllImport("msi.dll")]
+        static extern uint MsiInstallProduct(string packagePath, string commandLine);
+
         public static int Child(string[] args)
         {
+            if (args[1] == "msi") return args.Skip(3).Sum(p => (int)MsiInstallProduct(p, "INSTALLDIR=\"" + args[2] + "\""));
             // behind the check: /r returns from the controller's constructor before it
             string[] commandLine = (args[1] == "start" ? new string[0] : new[] { "/r" }).Concat(args.Skip(2)).ToArray();
             Trace.Listeners.Add(new ConsoleTraceListener());
@@ -133,7 +138,7 @@ namespace Setup.Tests
 
         static void Click(string tag)
         {
-            Button button = Ui(() => (Button)Tagged(Current(), tag));
+            Button button = Ui(() => (Button)Tagged(Current(), tag) ?? Find<Button>(Current(), b => b.Name == tag));
             Assert.True(button != null && Ui(() => button.Visible && button.Enabled), "no button " + tag + " to click");
             Do(button.PerformClick);
         }
@@ -206,7 +211,7 @@ namespace Setup.Tests
         public void RemoveOnTheUninstallRepairScreenUninstallsThePackages()
         {
             string config = setup.Config();
-            setup.Install("/c=" + config);
+            setup.InstallAndKeep(config);
             RunUI(nameof(RemoveTheProduct), "start", "/u", "/c=" + config);
 
             Assert.Empty(Installed());
@@ -224,7 +229,7 @@ namespace Setup.Tests
         public void RepairReinstallsTheProductFromItsPackage()
         {
             string config = setup.Config();
-            setup.Install("/c=" + config);
+            setup.InstallAndKeep(config);
             string core = Path.Combine(setup.dir, "msi", SetupControllerTests.Core + ".product");
             File.WriteAllText(core, File.ReadAllText(core).Replace("VersionString=12.0.100", "VersionString=0"));
             RunUI(nameof(RepairTheProduct), "start", "/u", "/c=" + config);
@@ -264,7 +269,7 @@ namespace Setup.Tests
         public void InstallingAnInstalledProductOffersToChangeIt()
         {
             string config = setup.Config();
-            setup.Install("/c=" + config);
+            setup.InstallAndKeep(config);
             string output = RunUI(nameof(AnswerTheSecondInstall), "start", "/c=" + config);
 
             Assert.DoesNotContain("Current Installer Screen", output);
@@ -391,14 +396,14 @@ namespace Setup.Tests
             Assert.Contains("This application will update", Screen("WelcomeScreen"));
             Click("Next");
             Assert.Contains("Congratulations", Screen("SuperPatchSuccessScreen"));
-            Click("Launch TurboTax Now");
+            Click("m_launchButton");
         }
 
         [Fact]
         public void UpdaterReinstallsTheInstalledProductThenOffersToLaunchIt()
         {
             string core = SetupControllerTests.Core, formset = "{6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F02}";
-            setup.Install("/c=" + setup.Config());
+            setup.InstallAndKeep(setup.Config());
             string update = Path.Combine(setup.dir, "formset.msi");
             File.WriteAllText(update, $"ProductCode={formset}\nProductVersion=12.0.200\nProductName=Formset\n");
             string config = setup.Config("update.xml", $"  <RuntimeVariable name=\"ADDFEATURE\" value=\"2\"/>\n  <RuntimeVariable name=\"DETECTGUID\" value=\"{core}\"/>\n",
@@ -443,7 +448,7 @@ namespace Setup.Tests
         public void AltLTurnsOnVerboseLogging()
         {
             string config = setup.Config();
-            setup.Install("/c=" + config);
+            setup.InstallAndKeep(config);
             RunUI(nameof(RemoveWithVerboseLogging), "start", "/u", "/c=" + config);
 
             string log = File.ReadAllText(Path.Combine(ApplicationUtils.getLogFilesParentFolder(), "MSIGUILogging.txt"));
