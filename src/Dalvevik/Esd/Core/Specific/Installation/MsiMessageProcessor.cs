@@ -655,19 +655,19 @@ namespace Intuit.Dalvevik.Esd.Core.Specific.Installation
         private bool IsMessageBoxRetryable(uint buttonAndIconStyle)
         {
             // Check for RetryCancel button style        
-            if ((buttonAndIconStyle & 5u) == 5u)
+            if ((buttonAndIconStyle & 0xFu) == 5u)
             {
                 return true;
             }
 
             // Check for AbortRetryIgnore button style        
-            if ((buttonAndIconStyle & 2u) == 2u)
+            if ((buttonAndIconStyle & 0xFu) == 2u)
             {
                 return true;
             }
 
             // Check for CancelTryContinue button style        
-            if ((buttonAndIconStyle & 6u) == 6u)
+            if ((buttonAndIconStyle & 0xFu) == 6u)
             {
                 return true;
             }
@@ -686,7 +686,7 @@ namespace Intuit.Dalvevik.Esd.Core.Specific.Installation
                 // The attempt counter is never reset, so the 10 retries are shared by every error
                 // for the life of this processor; with a one second pause each, that is at least
                 // 10 seconds before the first IDCANCEL.
-                if (mAutoRetryAttempts < mAutoRetryMaxCount)
+                if (IsMessageBoxRetryable(messageType) && mAutoRetryAttempts < mAutoRetryMaxCount)
                 {
                     // Add a delay before returning the message so that the AV software
                     // has a chance unlock the file
@@ -707,7 +707,8 @@ namespace Intuit.Dalvevik.Esd.Core.Specific.Installation
                 Trace.WriteLine(ex.Message);
             }
 
-            // Reached once retries are used up, and also if sending to the owner window throws.
+            // Reached once retries are used up or the message cannot be retried, and also if
+            // sending to the owner window throws.
             return MsiInterop.IDCANCEL;
         }
 
