@@ -3,6 +3,7 @@ namespace Intuit.Jalrato.Esd.Core.Portable.DeliveryInfo
 	/// <summary>
 	/// Element of the resource manifest.
 	/// </summary>
+	[System.Serializable]
 	public class MetricsSettings
 	{
 		/// <summary>
