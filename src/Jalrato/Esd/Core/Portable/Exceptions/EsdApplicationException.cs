@@ -88,6 +88,7 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Exceptions {
 		public EsdApplicationException(SerializationInfo info, StreamingContext context) : base(info, context) {
 			// Key names here must match those written in GetObjectData exactly. A missing key
 			// makes GetInt32 throw a SerializationException.
+			mApplicationIdOverride = info.GetInt32("mApplicationIdOverride");
 			mArchitectureIdOverride = info.GetInt32("mArchitectureIdOverride");
 			mErrorIdOverride = info.GetInt32("mErrorIdOverride");
 			mModuleIdOverride = info.GetInt32("mModuleIdOverride");
@@ -99,6 +100,7 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Exceptions {
 			// The flags are restored separately from the values, so an override of zero or null
 			// stays in effect after deserialization.
 			mMessageOverridden = info.GetBoolean("mMessageOverridden");
+			mApplicationIdOverridden = info.GetBoolean("mApplicationIdOverridden");
 			mArchitectureIdOverridden = info.GetBoolean("mArchitectureIdOverridden");
 			mErrorIdOverridden = info.GetBoolean("mErrorIdOverridden");
 			mModuleIdOverridden = info.GetBoolean("mModuleIdOverridden");
@@ -122,6 +124,7 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Exceptions {
 		public override void GetObjectData(SerializationInfo info, StreamingContext context) {
 			// Every key written here is read by name in the serialization constructor. Rename both
 			// places together.
+			info.AddValue("mApplicationIdOverride", mApplicationIdOverride);
 			info.AddValue("mArchitectureIdOverride", mArchitectureIdOverride);
 			info.AddValue("mErrorIdOverride", mErrorIdOverride);
 			info.AddValue("mModuleIdOverride", mModuleIdOverride);
@@ -132,6 +135,7 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Exceptions {
 
 			// The override flags are written next to their values so the reader can tell a
 			// deliberate zero or null from no override.
+			info.AddValue("mApplicationIdOverridden", mApplicationIdOverridden);
 			info.AddValue("mArchitectureIdOverridden", mArchitectureIdOverridden);
 			info.AddValue("mErrorIdOverridden", mErrorIdOverridden);
 			info.AddValue("mModuleIdOverridden", mModuleIdOverridden);
