@@ -317,9 +317,8 @@ namespace Intuit.Jalrato.Esd.Core.Specific.FileManagement
 
                 Guid wintrust_action_generic_verify_v2 = new Guid("00AAC56B-CD44-11D0-8CC2-00C04FC295EE");
                 int result = Native.WintrustNativeMethods.WinVerifyTrustEx(IntPtr.Zero, ref wintrust_action_generic_verify_v2, ref wintrust_data);
-                // Negative results are failure HRESULTs. Zero and any positive value are treated
-                // as a verified signature.
-                if (result < 0)
+                // Only zero is treated as a verified signature. Any other value is a failure.
+                if (result != 0)
                 {
                     // The HRESULT is turned into its system message text, which the caller
                     // receives as the reason for rejection.
@@ -797,6 +796,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
                 if (this.mCancelInstall.WaitOne(0, true))
                 {
                     mLog.Debug("Canceling install");
+                    userCanceled = true;
                     return;
                 }
 
