@@ -105,9 +105,17 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Logging
             }
             catch (Exception ex)
             {
-                // Parse or configuration errors go to standard error only; the caller is never
-                // told that its XML was rejected.
+                // Parse or configuration errors go to standard error, and the default
+                // configuration for the default log file is applied instead.
                 Console.Error.WriteLine(ex.Message);
+                try
+                {
+                    XmlConfigurator.Configure(new MemoryStream(Encoding.Default.GetBytes(GetDefaultDotNetXmlConfiguration(defaultLogFullName))));
+                }
+                catch (Exception fallbackEx)
+                {
+                    Console.Error.WriteLine(fallbackEx.Message);
+                }
             }
         }
 
