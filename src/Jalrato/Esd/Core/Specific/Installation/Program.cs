@@ -221,7 +221,11 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
                         for (short i = msiFieldNum; i <= fieldCount; i++)
                         {
                             UInt32 length = MsiNativeMethods.MsiRecordDataSize(recordHandle, (UInt32)i);
-                            if (length == 0) throw new Exception("Field value unavailable");
+                            if (length == 0)
+                            {
+                                dataRow[i - msiFieldNum] = string.Empty;
+                                continue;
+                            }
 
                             StringBuilder sb = new StringBuilder((int)length + 1);
                             UInt32 capacity = (UInt32)sb.Capacity;
