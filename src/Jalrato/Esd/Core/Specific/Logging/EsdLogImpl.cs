@@ -115,7 +115,8 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Logging
             XmlNode node = sdsLoggingNode.SelectSingleNode(nodeName);
             if (node != null)
             {
-                string enabled = node.Attributes["enabled"].InnerText;
+                XmlAttribute enabledAttribute = node.Attributes["enabled"];
+                string enabled = enabledAttribute != null ? enabledAttribute.InnerText : null;
                 if (enabled != null && enabled.ToLower(CultureInfo.InvariantCulture).Equals("false"))
                 {
                     return false;
