@@ -876,7 +876,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native {
 			/// <summary>
 			/// All patches (Applied | Superseded | Obsoleted | Registered).
 			/// </summary>       
-			MSIPATCHSTATE_ALL = 0x000000FF
+			MSIPATCHSTATE_ALL = 0x0000000F
 		}
 		#endregion
 
@@ -929,7 +929,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native {
 			/// <summary>
 			/// Open a database with database flag MSIDBOPEN_PATCHFILE.
 			/// </summary>
-			PatchFile = 32
+			PatchFile = 16
 		}
 		#endregion
 
