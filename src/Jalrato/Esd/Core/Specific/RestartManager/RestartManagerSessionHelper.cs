@@ -504,9 +504,9 @@ namespace Intuit.Jalrato.Esd.Core.Specific.RestartManager
         {
             try
             {
-                // Settings are captured only for admin callers; RestartApplicationsAndServices
-                // uses native RmRestart for a non-admin caller on a workstation.
-                if (WindowsUtilities.IsCurrentUserRunningAsAnAdmin())
+                // Settings are captured for admin callers and on server systems;
+                // RestartApplicationsAndServices uses native RmRestart for a non-admin caller on a workstation.
+                if (WindowsUtilities.IsCurrentUserRunningAsAnAdmin() || !WindowsUtilities.IsWorkstationOperatingSystem)
                 {
                     SaveApplicationRestartSettings();
                 }
@@ -738,7 +738,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.RestartManager
             {
                 // Elements sit back to back. Example: 3 elements of 100 bytes start at offsets 0,
                 // 100 and 200.
-                object element = Marshal.PtrToStructure((IntPtr)(pointer.ToInt32() + ptr), elementType);
+                object element = Marshal.PtrToStructure(new IntPtr(pointer.ToInt64() + ptr), elementType);
                 ptr += elementSize;
                 result.Add(element);
             }
