@@ -30,7 +30,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Xml
             try
             {
                 MemoryStream stream = new MemoryStream();
-                writer = new XmlTextWriter(stream, Encoding.UTF8);
+                writer = new XmlTextWriter(stream, new UTF8Encoding(false));
 
                 // avoid to export default namespaces
                 XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
