@@ -60,6 +60,10 @@ namespace Intuit.Jalrato.Map.Core.Net
       }
       catch (WebException webException)
       {
+        if (webException.Response != null)
+        {
+          webException.Response.Close();
+        }
         if (webException.Status == WebExceptionStatus.ProtocolError)
         {
           canConnect = true;
@@ -261,8 +265,6 @@ namespace Intuit.Jalrato.Map.Core.Net
     /// </summary>
     private void TransferData()
     {
-      CheckUserAgent();
-
       HttpWebResponse webResponse = null;
       Stream responseStream = null;
 
@@ -270,6 +272,8 @@ namespace Intuit.Jalrato.Map.Core.Net
       {
         try
         {
+          CheckUserAgent();
+
           mHttpWebRequest = (HttpWebRequest)WebRequest.Create(mUri);
           mHttpWebRequest.UserAgent = this.UserAgent;
 
@@ -294,6 +298,7 @@ namespace Intuit.Jalrato.Map.Core.Net
           if (this.Headers != null)
           {
             mHttpWebRequest.Headers = this.Headers;
+            mHttpWebRequest.UserAgent = this.UserAgent;
           }
 
           // Timeout covers getting the response (240 s); ReadWriteTimeout covers each stream read
@@ -389,6 +394,11 @@ namespace Intuit.Jalrato.Map.Core.Net
             // Headers from error responses are kept so callers can inspect them even when the call
             // throws.
             mResponseHeaders = webException.Response.Headers;
+          }
+
+          if (webException.Response != null)
+          {
+            webException.Response.Close();
           }
         }
         catch (Exception exception)
