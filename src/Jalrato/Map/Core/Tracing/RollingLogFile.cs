@@ -369,13 +369,19 @@ namespace Intuit.Jalrato.Map.Core.Tracing
 					{
 						// The current file always exists at this point because the roll condition
 						// checked it.
-						File.Move(mFileInfo.FullName, toName);
+						if (mMaxFileCount == 1)
+						{
+							File.Delete(mFileInfo.FullName);
+						}
+						else
+						{
+							File.Move(mFileInfo.FullName, toName);
+						}
 					}
 					else if (File.Exists(fromName))
 					{
 						// With MaxFileCount of 1 this branch is never reached; the current file is
-						// moved to .1 and replaces nothing, so a File.Move onto an existing .1
-						// throws.
+						// then the oldest file and is deleted rather than moved.
 						if (fileSuffixValue == mMaxFileCount - 1)
 						{
 							File.Delete(fromName);
@@ -445,8 +451,8 @@ namespace Intuit.Jalrato.Map.Core.Tracing
 										{
 											dataText.Append(", ");
 										}
-										// A null data item throws here and aborts the whole write.
-										dataText.Append(dataItem.ToString());
+										// A null data item adds nothing, leaving an empty item.
+										dataText.Append(dataItem);
 									}
 
 									line.Append(MakeParseable(dataText.ToString()));
