@@ -136,8 +136,8 @@ namespace Intuit.Jalrato.Map.Core.Tracing
 					{
 						stringBuilder.Append(", ");
 					}
-					// A null item throws here.
-					stringBuilder.Append(item.ToString());
+					// A null item appends nothing.
+					stringBuilder.Append(item);
 				}
 				stringBuilder.Append("]");
 			}
