@@ -29,7 +29,6 @@ namespace Intuit.Jalrato.Map.Core.UX
         /// </summary>
         public void Dispose()
         {
-            Cursor.Current.Dispose();
             // Nested instances unwind to the right cursor only when they are disposed in reverse
             // order of creation.
             Cursor.Current = saved;
