@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using System.Threading;
 
 using Intuit.Jalrato.Map.Features.Reporter.Tracing;
@@ -14,10 +15,16 @@ namespace Intuit.Jalrato.Map.Features.Reporter
     {
         /// <summary>
         /// A wait handle cannot be serialized. Field initializers do not run on deserialization, so
-        /// this field is null on a deserialized instance.
+        /// this field is recreated, already set, once an instance is deserialized.
         /// </summary>
         [NonSerialized()]
         private ManualResetEvent mCollectFinished = new ManualResetEvent(false);
+
+        [OnDeserialized()]
+        private void RestoreCollectFinished(StreamingContext context)
+        {
+            mCollectFinished = new ManualResetEvent(true);
+        }
 
         protected AsynchReportInfo()
         {
