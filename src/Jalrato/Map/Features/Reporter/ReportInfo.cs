@@ -303,7 +303,7 @@ namespace Intuit.Jalrato.Map.Features.Reporter
                                 {
                                     WriteProperties(collectionEntity, prop1);
                                 }
-                                info.nestingLevel--;
+                                collectionEntity.nestingLevel--;
                                 // The child is attached only after all its elements have been
                                 // walked.
                                 info.AddInfo(collectionEntity);
