@@ -180,12 +180,23 @@ namespace Intuit.Jalrato.Map.Features.Reporter.UI.Winforms
                         {
                             Application.DoEvents();
                         }
-                        timer1.Enabled = false;
-                        // 0 is DialogResult.None; a Cancel already set by the user is kept rather
-                        // than replaced by OK.
-                        if (DialogResult == 0)
+                        MethodInvoker finish = delegate
                         {
-                            DialogResult = DialogResult.OK;
+                            timer1.Enabled = false;
+                            // 0 is DialogResult.None; a Cancel already set by the user is kept rather
+                            // than replaced by OK.
+                            if (DialogResult == 0)
+                            {
+                                DialogResult = DialogResult.OK;
+                            }
+                        };
+                        if (InvokeRequired)
+                        {
+                            Invoke(finish);
+                        }
+                        else
+                        {
+                            finish();
                         }
                         break;
                     }
