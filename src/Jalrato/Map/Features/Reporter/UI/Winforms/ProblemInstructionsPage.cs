@@ -946,7 +946,7 @@ namespace Intuit.Jalrato.Map.Features.Reporter.UI.Winforms
         private Boolean IsEmailValid()
         {
             ReporterTraceSource.Instance.Enter();
-            Regex emailvalidationregex = new Regex(@"^[\w-]+(\.[\w-]+)*@([a-z0-9-]+(\.[a-z0-9-]+)*?\.[a-z]{2,6}|(\d{1,3}\.){3}\d{1,3})(:\d{4})?$");
+            Regex emailvalidationregex = new Regex(@"^[\w-]+(\.[\w-]+)*@([a-z0-9-]+(\.[a-z0-9-]+)*?\.[a-z]{2,}|(\d{1,3}\.){3}\d{1,3})(:\d{4})?$", RegexOptions.IgnoreCase);
             Boolean IsValid = emailvalidationregex.IsMatch(mEmail.Text);
             ReporterTraceSource.Instance.ExitReturn(IsValid);
             return IsValid;
