@@ -537,7 +537,7 @@ namespace Intuit.Jalrato.Map.Features.Reporter.UI.Winforms
 				// The underlying URI.
 				Uri uri = null;
 				// Ensure that links actually exist.
-				if (mNoReplyDetails.Links.Count > 0)
+				if (mNoReplyDetails.Links.Count > 0 && mNoReplyDetails.Links[0].LinkData != null)
 				{
 					// This returns null when no link has been set.
 					uri = new Uri(mNoReplyDetails.Links[0].LinkData.ToString());
