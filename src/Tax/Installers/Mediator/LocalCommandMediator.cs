@@ -16,6 +16,11 @@ namespace Intuit.Tax.Installers.Mediator
         Dictionary<string, LocalCommandDispatch> myCommandMap;
 
         /// <summary>
+        /// Guards myCommandMap and its creation.
+        /// </summary>
+        readonly object myCommandMapLock = new object();
+
+        /// <summary>
         /// Private class wrapping an event with a publish method
         /// </summary>
         class LocalCommandDispatch
@@ -103,15 +108,18 @@ namespace Intuit.Tax.Installers.Mediator
             // here.
             string key = messageKey.ToString();
 
-            // remove duplicates before we add
-            Unsubscribe(key, eventHandler);
-
-            if(!CommandMap.ContainsKey(key))
+            lock (myCommandMapLock)
             {
-                CommandMap[key] = new LocalCommandDispatch();
-            }
+                // remove duplicates before we add
+                Unsubscribe(key, eventHandler);
 
-            CommandMap[key].delegateList += eventHandler;
+                if(!CommandMap.ContainsKey(key))
+                {
+                    CommandMap[key] = new LocalCommandDispatch();
+                }
+
+                CommandMap[key].delegateList += eventHandler;
+            }
         }
 
         /// <summary>
@@ -121,12 +129,15 @@ namespace Intuit.Tax.Installers.Mediator
         {
             string key = messageKey.ToString();
 
-            if (!CommandMap.ContainsKey(key))
+            lock (myCommandMapLock)
             {
-                return;
-            }
+                if (!CommandMap.ContainsKey(key))
+                {
+                    return;
+                }
 
-            CommandMap[key].delegateList -= eventHandler;
+                CommandMap[key].delegateList -= eventHandler;
+            }
         }
 
         /// <summary>
@@ -136,13 +147,17 @@ namespace Intuit.Tax.Installers.Mediator
         {
             string key = messageKey.ToString();
 
-            if (!CommandMap.ContainsKey(key))
+            LocalCommandDispatch dispatch;
+            lock (myCommandMapLock)
             {
-                // A key nobody has subscribed to gives the same null as "not handled".
-                return null;
+                if (!CommandMap.TryGetValue(key, out dispatch))
+                {
+                    // A key nobody has subscribed to gives the same null as "not handled".
+                    return null;
+                }
             }
 
-            return CommandMap[key].Publish(sender, args);
+            return dispatch.Publish(sender, args);
         }
 
         Dictionary<string, LocalCommandDispatch> CommandMap
