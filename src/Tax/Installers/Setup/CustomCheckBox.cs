@@ -341,11 +341,11 @@ namespace Intuit.Tax.Installers.Setup
             float charHeight = charSize.Height;
 
             // calculate the number of chars that fit on a width
-            int charsInLine = (int)(desWidth/charWidth);
+            int charsInLine = Math.Max(1, (int)(desWidth/charWidth));
 
             // Assumes every character is as wide as "X". With desWidth 99 and charWidth 9, 11
-            // characters fit per line. desWidth must be at least one character wide; otherwise
-            // charsInLine is 0 and the loop does not advance.
+            // characters fit per line. At least one character is counted per line, even when
+            // desWidth is narrower than one character.
             int currentChar = charsInLine;
             int numberOfLines = 1;
 
