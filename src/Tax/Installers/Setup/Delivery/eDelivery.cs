@@ -329,6 +329,10 @@ namespace Intuit.Tax.Installers.Setup.Delivery
         private string GetBannerImageName()
         {
             XmlDocument configDoc = new XmlDocument();
+            if (!File.Exists(mInstallerConfigXmlFileName))
+            {
+                return "Banner_deluxe.png";
+            }
             configDoc.Load(mInstallerConfigXmlFileName);
             string entryPoint = configDoc.DocumentElement.Attributes["name"].Value.ToLower();
             string productId = "deluxe";
