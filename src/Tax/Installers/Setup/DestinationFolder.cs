@@ -94,7 +94,7 @@ namespace Intuit.Tax.Installers.Setup
                     {
                         destinationFolder.Create();
                     }
-                    catch (IOException ex)
+                    catch (Exception ex)
                     {
                         ApplicationUtils.WriteLiteLog("Info: Unable to create directory folder in " + m_defaultDestinationFolder + "from previous year's install. Switching to default folder " + ex);
                         m_defaultDestinationFolder = ((IInstallerDataDictionary)Owner).getInstallVariableForKey<MsiInstallVariable>("INSTALLDIR").Value as string;
