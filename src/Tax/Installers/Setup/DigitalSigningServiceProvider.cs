@@ -134,7 +134,7 @@ namespace Intuit.Tax.Installers.Setup
 
             CspParameters cspParams = new CspParameters();
             cspParams.KeyContainerName = "com.intuit.turbotax.windows.installer.rsa.key";
-            cspParams.Flags = CspProviderFlags.UseMachineKeyStore | CspProviderFlags.NoPrompt;
+            cspParams.Flags = CspProviderFlags.UseMachineKeyStore | CspProviderFlags.NoPrompt | CspProviderFlags.UseExistingKey;
             // NoPrompt keeps any UI from appearing during setup. The key comes from the
             // machine-wide store, so the container name must match whatever holds the signing key
             // there.
