@@ -112,10 +112,10 @@ namespace Intuit.Tax.Installers.Setup
       Trace.WriteLine(string.Format("{0} loaded", ScreenName));
       string installDir = ((IInstallerDataDictionary)Owner).getInstallVariableForKey<MsiInstallVariable>("INSTALLDIR").Value as string;
 
-      // The constructor is outside the try, so its exceptions propagate uncaught.
-      DirectoryInfo installDirectory = new DirectoryInfo(installDir);
+      // The constructor is inside the try, so its exceptions are handled below.
       try
       {
+        DirectoryInfo installDirectory = new DirectoryInfo(installDir);
         if (!installDirectory.Exists)
         {
           installDirectory.Create();
@@ -129,6 +129,7 @@ namespace Intuit.Tax.Installers.Setup
             ex is NotSupportedException ||
             ex is IOException ||
             ex is ArgumentNullException ||
+            ex is ArgumentException ||
             ex is UnauthorizedAccessException ||
             ex is PathTooLongException)
         {
@@ -143,7 +144,7 @@ namespace Intuit.Tax.Installers.Setup
       // Doubling each ampersand makes the label show it literally instead of as a mnemonic prefix.
       // For example, C:\A&B becomes C:\A&&B. This is done after the directory is created so the
       // real path is used.
-      installDir = installDir.Replace("&", "&&");
+      installDir = (installDir ?? string.Empty).Replace("&", "&&");
       this.m_installLocationLabel.Text = installDir;
 
       switch (ApplicationUtils.UpdateType)
