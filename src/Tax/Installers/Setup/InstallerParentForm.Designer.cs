@@ -456,7 +456,7 @@ namespace Intuit.Tax.Installers.Setup {
         protected override void WndProc(ref System.Windows.Forms.Message m) {
             if (m.Msg == NativeMethods.WM_QUERYENDSESSION)
             {
-                int intBitFlags = m.LParam.ToInt32();
+                int intBitFlags = unchecked((int)m.LParam.ToInt64());
                 if ((intBitFlags & NativeMethods.ENDSESSION_CLOSEAPP) == NativeMethods.ENDSESSION_CLOSEAPP)
                 {
 
