@@ -9,6 +9,8 @@ namespace Intuit.Tax.Installers.Setup
     {
         #region MsiInstallProgress Methods   
 
+        private bool m_installFinished;
+
         public MsiInstallProgress(IInstallerScreenOwner owner, string name, string prev, string next) : base(owner, name, prev, next)
         {
             InitializeComponent();
@@ -115,6 +117,7 @@ namespace Intuit.Tax.Installers.Setup
             // Reset so a bar left over from an earlier run starts empty. Refresh then paints the
             // changes before the install is started.
             m_installProgressBar.Value = 0;
+            m_installFinished = false;
             Owner.ParentWindow.Refresh();
 
             Owner.startInstallProcess();
@@ -147,8 +150,9 @@ namespace Intuit.Tax.Installers.Setup
             }
 
             // keep inspecting the progress bar to determine when it is done	
-            if (m_installProgressBar.Value >= (m_installProgressBar.MaxValue - 5))
+            if (!m_installFinished && m_installProgressBar.Value >= (m_installProgressBar.MaxValue - 5))
             {
+                m_installFinished = true;
                 installProcessFinished(obj, arg);
 
                 if (tickLabel != null)
