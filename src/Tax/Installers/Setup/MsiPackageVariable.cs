@@ -95,6 +95,8 @@ namespace Intuit.Tax.Installers.Setup
             m_version = right.MsiVersion;
             m_description = right.Description;
             m_commandLineArgs = right.CommandLineArgs;
+            m_preinstallPatch = right.MsiPreinstallPatch;
+            m_publishingPackage = right.PublishingPackage;
         }
 
         /// <summary>
