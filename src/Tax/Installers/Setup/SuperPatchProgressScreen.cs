@@ -19,6 +19,7 @@ namespace Intuit.Tax.Installers.Setup
     private System.ComponentModel.IContainer components;
     private HBProgressBar m_superPatchInstallProgressBar;
     private Label m_superPatchInstallStatusLabel;
+    private bool m_installFinishedReported;
     #endregion Private member variables
 
     /// <summary>
@@ -51,6 +52,7 @@ namespace Intuit.Tax.Installers.Setup
       // cannot close the window mid-install.
       Owner.ParentWindow.toggleFormCloseButton(false);
       m_superPatchInstallProgressBar.Value = 0;
+      m_installFinishedReported = false;
       // Repaints the reset bar before the owner starts installing.
       Owner.ParentWindow.Refresh();
       Owner.startInstallProcess();
@@ -70,8 +72,9 @@ namespace Intuit.Tax.Installers.Setup
       Trace.WriteLine(string.Format("Current Progress Bar Value {0}", m_superPatchInstallProgressBar.Value));
       // Treats the install as done within 5 of MaxValue rather than waiting for the full value.
       // For example, MaxValue 100 finishes at 95.
-      if (m_superPatchInstallProgressBar.Value >= (m_superPatchInstallProgressBar.MaxValue - 5))
+      if (!m_installFinishedReported && m_superPatchInstallProgressBar.Value >= (m_superPatchInstallProgressBar.MaxValue - 5))
       {
+        m_installFinishedReported = true;
         // The owner is told the install finished before the screen advances.
         installProcessFinished(obj, arg);
         transitionToNextScreen(this, EventArgs.Empty);
