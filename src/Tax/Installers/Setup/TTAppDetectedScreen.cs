@@ -34,12 +34,12 @@ namespace Intuit.Tax.Installers.Setup
 
         protected override void nextButton_Click(object sender, EventArgs e)
         {
-            // The base back handler runs only when no TurboTax is detected. Otherwise the screen
+            // The base next handler runs only when no TurboTax is detected. Otherwise the screen
             // stays and its texts name the running product, so the user can exit it and press Next
             // again.
             if (!ApplicationUtils.IsATurboTaxRunning())
             {
-                base.backButton_Click(sender, e);
+                base.nextButton_Click(sender, e);
             }
             else if (ApplicationUtils.TtAppRunning.Contains(ApplicationUtils.PER_IS_RUNNING))
             {
