@@ -431,6 +431,8 @@ namespace Setup.Tests
                 $"  <MSIPackage name=\"wcaiper.msi\" path=\"{state}\" productcode=\"{{6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F03}}\" installOrder=\"1\" showInAddRemove=\"true\"/>");
             File.WriteAllText(state, "ProductCode={6A1F0C7E-3B1D-4C55-9E2A-0D1C2B3A4F03}\nProductName=State\n");
             RunUI(nameof(AddStatesWithoutTheProgram), "behind", "/c=" + config);
+            // with "0" no program is looked for, and Next still goes on
+            RunUI(nameof(AddStatesWithoutTheProgram), "behind", "/c=" + setup.Config("off.xml", "  <RuntimeVariable name=\"ADDFEATURE\" value=\"0\"/>\n"));
 
             Assert.Empty(Installed());
         }

@@ -143,8 +143,8 @@ namespace Intuit.Tax.Installers.Setup
 
                 RuntimeVariable runtimeVariable = ((IInstallerDataDictionary)Owner).getInstallVariableForKey<RuntimeVariable>("ADDFEATURE") as RuntimeVariable;
                 
-                // Without ADDFEATURE, normal navigation runs with no running-program check.
-                if (runtimeVariable == null)
+                // Without ADDFEATURE, or with "0", normal navigation runs with no running-program check.
+                if (runtimeVariable == null || runtimeVariable.Value.ToString() == "0")
                 {
                     base.nextButton_Click(sender, e);
                     return;
@@ -183,6 +183,10 @@ namespace Intuit.Tax.Installers.Setup
                             {                                
                                 base.nextButton_Click(sender, e);                             
                             }
+                        }
+                        else
+                        {
+                            base.nextButton_Click(sender, e);
                         }
                     }
                     else
