@@ -20,9 +20,6 @@ namespace Intuit.Jalrato.Map.SharedUIToolkit
 
         public void Dispose()
         {
-            // Disposes whatever cursor is current at that moment before the saved cursor is
-            // restored.
-            System.Windows.Forms.Cursor.Current.Dispose();          
             System.Windows.Forms.Cursor.Current = saved;
         }
     }
