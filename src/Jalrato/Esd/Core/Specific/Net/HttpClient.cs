@@ -73,6 +73,10 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Net
             }
             catch (WebException e)
             {
+                if (e.Response != null)
+                {
+                    e.Response.Close();
+                }
                 // ProtocolError means the server answered with an error status such as 404 or 500,
                 // so the host was reachable.
                 if (e.Status == WebExceptionStatus.ProtocolError)
@@ -263,6 +267,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Net
                 if (Headers != null && Headers.Count > 0)
                 {
                     request.Headers = Headers;
+                    request.UserAgent = UserAgent;
                 }
 
                 // Set read/write timeout
@@ -391,6 +396,10 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Net
                 if (e.Response != null && e.Response.Headers != null)
                 {
                     sLogger.Info("Response headers: '" + e.Response.Headers + "'");
+                }
+                if (e.Response != null)
+                {
+                    e.Response.Close();
                 }
                 // request cannot be null here, because WebRequest.Create either returns a request
                 // or throws a non-WebException that the next catch handles.
