@@ -89,139 +89,139 @@ namespace Intuit.Tax.Installers.Setup
           /// </summary>
           private void Initialize()
           {
-               InstallationError errorObject = new InstallationError((uint)1101, 
+               InstallationError errorObject = new InstallationError(1101, 
                     "Error reading from file",
                     "The Windows Installer can’t open the file. Delete the temporary files on your computer, and then install TurboTax.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1101, errorObject);
+               m_errorsDictionary.Add(1101, errorObject);
 
-               errorObject = new InstallationError((uint)1303, 
+               errorObject = new InstallationError(1303, 
                     "Installer doesn’t have permission",
                     "The Windows Installer has insufficient privileges to access the folder. Install TurboTax again, and select a different installation folder.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1303, errorObject);
+               m_errorsDictionary.Add(1303, errorObject);
 
-               errorObject = new InstallationError((uint)1306, 
+               errorObject = new InstallationError(1306, 
                     "File is in use",
                     "One or more files are being used by other applications. Close all applications and browser windows, and then install TurboTax.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1306, errorObject);
+               m_errorsDictionary.Add(1306, errorObject);
 
-               errorObject = new InstallationError((uint)1307, 
+               errorObject = new InstallationError(1307, 
                     "Not enough disk space",
                     "There’s not enough disk space to continue installation. Free up some disk space, and then install TurboTax.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1307, errorObject);
+               m_errorsDictionary.Add(1307, errorObject);
 
-               errorObject = new InstallationError((uint)1310, 
+               errorObject = new InstallationError(1310, 
                     "Error writing to file",
                     "The Windows Installer cannot create the file <file>. Install TurboTax again, and select a different installation folder.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1310, errorObject);
+               m_errorsDictionary.Add(1310, errorObject);
 
-               errorObject = new InstallationError((uint)1312, 
+               errorObject = new InstallationError(1312, 
                     "Can’t create folder",
                     "The Windows Installer can’t create the folder, because a folder with this name already exists. Install TurboTax again, and select a different installation folder.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1312, errorObject);
+               m_errorsDictionary.Add(1312, errorObject);
 
-               errorObject = new InstallationError((uint)1315, 
+               errorObject = new InstallationError(1315, 
                     "Can’t write to folder",
                     "The Windows Installer cannot write to a folder. Install TurboTax again, and select a different installation folder.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1315, errorObject);
+               m_errorsDictionary.Add(1315, errorObject);
 
-               errorObject = new InstallationError((uint)1317, 
+               errorObject = new InstallationError(1317, 
                     "Can’t create folder",
                     "The Windows Installer can’t create the folder, because a folder with this name already exists. Install TurboTax again, and select a different installation folder.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1317, errorObject);
+               m_errorsDictionary.Add(1317, errorObject);
 
-               errorObject = new InstallationError((uint)1320, 
+               errorObject = new InstallationError(1320, 
                     "Installation path is too long",
                     "The path is too long. Install TurboTax again, and select C:\\Program Files for the installation folder.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1320, errorObject);
+               m_errorsDictionary.Add(1320, errorObject);
 
-               errorObject = new InstallationError(   (uint)1321, 
+               errorObject = new InstallationError(   1321, 
                     "Installer doesn’t have permission",
                     "The Windows Installer has insufficient privileges to modify the file. Log in as a computer administrator, and then install TurboTax.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1321, errorObject);
+               m_errorsDictionary.Add(1321, errorObject);
 
-               errorObject = new InstallationError(   (uint)1324, 
+               errorObject = new InstallationError(   1324, 
                     "Invalid character",
                     "The folder <folder path> contains one or more of these invalid characters: / \\ : * ? \" < > |. Rename the folder, and then install TurboTax.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1324, errorObject);
+               m_errorsDictionary.Add(1324, errorObject);
 
-               errorObject = new InstallationError(   (uint)1327, 
+               errorObject = new InstallationError(   1327, 
                     "Invalid drive",
                     "The Windows Installer cannot write to the specified drive. Install TurboTax again, and select a location on your hard drive.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1327, errorObject);
+               m_errorsDictionary.Add(1327, errorObject);
 
-               errorObject = new InstallationError(   (uint)1328, 
+               errorObject = new InstallationError(   1328, 
                     "Cannot apply update",
                     "The Windows Installer cannot update the file.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1328, errorObject);
+               m_errorsDictionary.Add(1328, errorObject);
 
-               errorObject = new InstallationError(     (uint)1330, 
+               errorObject = new InstallationError(     1330, 
                     "Invalid signature",
                     "A required file cannot be installed due to an invalid digital signature.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1330, errorObject);
+               m_errorsDictionary.Add(1330, errorObject);
 
-               errorObject = new InstallationError(   (uint)1401, 
+               errorObject = new InstallationError(   1401, 
                     "Could not create key",
                     "Windows Installer could not create an entry in your system registry.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1401, errorObject);
+               m_errorsDictionary.Add(1401, errorObject);
 
-               errorObject = new InstallationError((uint)1406, 
+               errorObject = new InstallationError(1406, 
                     "Could not write value to key",
                     "The Windows Installer could not record a value in your system registry.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1406, errorObject);
+               m_errorsDictionary.Add(1406, errorObject);
 
-               errorObject = new InstallationError(   (uint)1500, 
+               errorObject = new InstallationError(   1500, 
                     "Another installation is in progress",
                     "Complete the first installation, and then install TurboTax.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1500, errorObject);
+               m_errorsDictionary.Add(1500, errorObject);
 
                // "\n\n" puts a blank line between the two sentences; 1601, 1603 and 1605 share
                // this text.
-               errorObject = new InstallationError(   (uint)1601, 
+               errorObject = new InstallationError(   1601, 
                     "Windows Installer is not accessible",
                     "Oops!  The TurboTax installation hit a snag.\n\nNo worries.  It's probably just a \"glitch\"(we know, computers can be dumb).  Try Again and we'll see if we can fix the problem.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1601, errorObject);
+               m_errorsDictionary.Add(1601, errorObject);
 
-               errorObject = new InstallationError((uint)1603, 
+               errorObject = new InstallationError(1603, 
                     "Windows Installer error",
                     "Oops!  The TurboTax installation hit a snag.\n\nNo worries.  It's probably just a \"glitch\"(we know, computers can be dumb).  Try Again and we'll see if we can fix the problem.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1603, errorObject);
+               m_errorsDictionary.Add(1603, errorObject);
 
-               errorObject = new InstallationError(   (uint)1605, 
+               errorObject = new InstallationError(   1605, 
                     "Windows Installer error",
                     "Oops!  The TurboTax installation hit a snag.\n\nNo worries.  It's probably just a \"glitch\"(we know, computers can be dumb).  Try Again and we'll see if we can fix the problem.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1605, errorObject);
+               m_errorsDictionary.Add(1605, errorObject);
 
-               errorObject = new InstallationError(   (uint)1618, 
+               errorObject = new InstallationError(   1618, 
                     "Another installation is already in progress ",
                     "Complete the first installation, and then install TurboTax",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1618, errorObject);
+               m_errorsDictionary.Add(1618, errorObject);
 
-               errorObject = new InstallationError(   (uint)1631, 
+               errorObject = new InstallationError(   1631, 
                     "Windows Installer failed to start",
                     "The Windows Installer did not start.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1631, errorObject);
+               m_errorsDictionary.Add(1631, errorObject);
                
                // An int literal that fits in uint converts implicitly, so this and the next two
                // calls need no (uint) cast.
@@ -230,13 +230,13 @@ namespace Intuit.Tax.Installers.Setup
                     "TurboTax 2012 tax software is already installed on your computer. " +
 						  "Use Add/Remove Programs on the Control Panel to remove it, and then install this version of TurboTax.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)1638, errorObject);
+               m_errorsDictionary.Add(1638, errorObject);
 
                errorObject = new InstallationError(2318, 
                     "Unable to find Windows Installer file",
                     "TurboTax 2012 tax software is unable to locate an installer file in which to process.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)2318, errorObject);
+               m_errorsDictionary.Add(2318, errorObject);
 
                // The only entry pointing at the configuration-error page instead of the .NET
                // errors page.
@@ -245,15 +245,15 @@ namespace Intuit.Tax.Installers.Setup
                     "TurboTax 2012 installer failed to verify installed files' signature. " +
 						  "If the installation rollback does not complete, use Add/Remove Programs on the Control Panel to remove TurboTax.",
                     FAQ_CONFIGURATION_ERROR_URL);
-               m_errorsDictionary.Add((uint)32767, errorObject);
+               m_errorsDictionary.Add(32767, errorObject);
 
                // Same title and text as the fallback in GetErrorObjectForCode, but this entry
                // links the .NET errors page and IsErrorCodeDefined reports it as defined.
-               errorObject = new InstallationError((uint)65535, 
+               errorObject = new InstallationError(65535, 
                     "Unexpected error",
                     "Installation cannot continue due to an unexpected Windows Installer error.",
                     FAQ_INSTALL_DOTNET_ERRORS_URL);
-               m_errorsDictionary.Add((uint)65535, errorObject);
+               m_errorsDictionary.Add(65535, errorObject);
           
           }
 
