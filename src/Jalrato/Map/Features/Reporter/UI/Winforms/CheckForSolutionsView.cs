@@ -183,9 +183,8 @@ namespace Intuit.Jalrato.Map.Features.Reporter.UI.Winforms
                         MethodInvoker finish = delegate
                         {
                             timer1.Enabled = false;
-                            // 0 is DialogResult.None; a Cancel already set by the user is kept rather
-                            // than replaced by OK.
-                            if (DialogResult == 0)
+                            // A Cancel already set by the user is kept rather than replaced by OK.
+                            if (DialogResult == DialogResult.None)
                             {
                                 DialogResult = DialogResult.OK;
                             }
