@@ -790,25 +790,25 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
         }
 
         /// <summary>
-        /// Styles are tested with bit masks rather than equality, so any style containing all the
-        /// tested bits counts; 0x7 passes the first check.
+        /// The button style is the low four bits of the style; the icon and default button bits
+        /// above them do not count.
         /// </summary>
         private bool IsMessageBoxRetryable( uint buttonAndIconStyle )
         {
-            // MB_CANCELTRYCONTINUE|MB_ICONEXCLAMATION
-            if((buttonAndIconStyle & 5) == 5)
+            // MB_RETRYCANCEL
+            if((buttonAndIconStyle & 0xF) == 5)
             {
                 return true;
             }
 
-            // MB_ABORTRETRYIGNORE|MB_ICONSTOP
-            if((buttonAndIconStyle & 2) == 2)
+            // MB_ABORTRETRYIGNORE
+            if((buttonAndIconStyle & 0xF) == 2)
             {
                 return true;
             }
 
-            // MB_ABORTRETRYIGNORE|MB_ICONEXCLAMATION
-            if((buttonAndIconStyle & 6) == 6)
+            // MB_CANCELTRYCONTINUE
+            if((buttonAndIconStyle & 0xF) == 6)
             {
                 return true;
             }
