@@ -852,7 +852,7 @@ namespace Intuit.Tax.Installers.Setup
                     }
 
                     // During install time, we parse ESD folder and add a prefill xml file available in ESD folder to a private prefill list
-                    // note this must happen after we harvest the year version of the product after installation based on the instance registries created above due to bug 5251345
+                    // note this must happen after we harvest the year version of the product after installation based on the instance registries created above
                     DeliveryGlue.buildPrefillListFromLastYearsProduct(productClass.ToString());
                     // Create the Matrix Folder
                     CreateMetrixFolder();
@@ -1351,7 +1351,6 @@ namespace Intuit.Tax.Installers.Setup
 
                     if (Directory.Exists(outputPath) && File.Exists(installerPath))
                     {
-                        /// BUG #4767877 changes
                         string fileName = System.IO.Path.Combine(outputPath, "config.xml");
                         File.Copy(installerPath, fileName, true);
                         File.SetAttributes(fileName, File.GetAttributes(fileName) & ~FileAttributes.ReadOnly);
