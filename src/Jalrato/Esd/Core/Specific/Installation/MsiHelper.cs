@@ -723,9 +723,6 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
         {
             var installedPatches = new List<string>();
 
-            // The SID buffer length is passed by ref and may be changed by the call, so it is set
-            // back to its starting size before each new SID buffer is built.
-            var dwBufferSize = 300U;
             var patchIndex = 0U;
 
             while (true)
@@ -733,7 +730,9 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
                 // 40 characters fit a braced GUID (38 characters) plus the terminating null.
                 var patchCode = new StringBuilder(40);
                 var targetProductCode = new StringBuilder(40);
-                dwBufferSize = 300U;
+                // The SID buffer length is passed by ref and may be changed by the call, so each
+                // SID buffer gets a length of its own.
+                var dwBufferSize = 300U;
                 var targetUserSid = new StringBuilder((int)dwBufferSize);
 
                 // We want all the patches that are applied ("patched") to our product.
