@@ -149,6 +149,21 @@ namespace Setup.Tests
         }
 
         [Fact]
+        public void SilentInstallCancelledOnItsLastPackageRemovesEveryPackage()
+        {
+            string formset = Path.Combine(dir, "formset.msi");
+            string config = Config("cancel.xml", "", $"  <MSIPackage name=\"core.msi\" path=\"{Root}/stubs/msi/packages/core.msi\" productcode=\"{Core}\" installOrder=\"1\" showInAddRemove=\"false\"/>\n" +
+                $"  <MSIPackage name=\"formset.msi\" path=\"{formset}\" productcode=\"{Formset}\" installOrder=\"2\" showInAddRemove=\"true\"/>");
+            // an error that stays after the automatic retries cancels the last package
+            File.WriteAllText(formset, $"ProductCode={Formset}\nProductName=Formset\nError=1310\n");
+            string output = Install("/c=" + config);
+
+            // the rollback removes the packages to its end, not through the uninstall error's msiexec /x
+            Assert.Contains("Rollback Process Finished", output);
+            Assert.Empty(Directory.GetFiles(Path.Combine(dir, "msi"), "*.product"));
+        }
+
+        [Fact]
         public void SilentUninstallRemovesThePackagesAndTheProductsTraces()
         {
             string config = Config();
