@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Runtime.InteropServices;
@@ -29,17 +30,24 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
 
         /// <summary>
         /// Every call commits the whole database, so each statement is persisted on its own rather
-        /// than batched.
+        /// than batched. Each ? in the statement takes the next of the parameters.
         /// </summary>
-        public void ExecuteNonQuery(string sql)
+        public void ExecuteNonQuery(string sql, params string[] parameters)
         {
             UInt32 viewHandle = 0;
+            UInt32 recordHandle = 0;
             try
             {
                 // Prepare the SQL statements
                 UInt32 sqlResult = MsiNativeMethods.MsiDatabaseOpenView(DatabaseHandle, sql, out viewHandle);
                 if (sqlResult != 0) throw new Win32Exception((int)sqlResult);
-                sqlResult = MsiNativeMethods.MsiViewExecute(viewHandle, 0);
+                if (parameters.Length > 0) recordHandle = MsiNativeMethods.MsiCreateRecord((uint)parameters.Length);
+                for (int i = 0; i < parameters.Length; i++)
+                {
+                    sqlResult = MsiNativeMethods.MsiRecordSetString(recordHandle, (uint)(i + 1), parameters[i]);
+                    if (sqlResult != 0) throw new Win32Exception((int)sqlResult);
+                }
+                sqlResult = MsiNativeMethods.MsiViewExecute(viewHandle, recordHandle);
                 if (sqlResult != 0) throw new Win32Exception((int)sqlResult);
 
                 // Commit the change to the database
@@ -50,6 +58,11 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
             {
                 // The view is closed before its handle is released; an error here is thrown from
                 // the finally block and replaces any exception already in flight.
+                if (recordHandle != 0)
+                {
+                    UInt32 result = MsiNativeMethods.MsiCloseHandle(recordHandle);
+                    if (result != 0) throw new Win32Exception((int)result);
+                }
                 if (viewHandle != 0)
                 {
                     // We're done with the view
@@ -266,13 +279,14 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
         /// </summary>
         public void InsertRows(DataTable dataTable)
         {
-            // Values are pasted into the SQL text inside quotes, so a value containing a quote
-            // changes the statement.
+            // Values are passed as the statement's parameters, so a value containing a quote
+            // stays one value.
             string insertCommand = "INSERT INTO `" + dataTable.TableName + "` ";
             foreach (DataRow dataRow in dataTable.Rows)
             {
                 string fieldNames = "(";
                 string values = "VALUES (";
+                List<string> parameters = new List<string>();
                 for (int i = 0; i < dataTable.Columns.Count; i++)
                 {
                     // The separator depends on i != 0, so a skipped first column still starts the
@@ -285,7 +299,8 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
                             values += ", ";
                         }
                         fieldNames += "`" + dataTable.Columns[i].ColumnName + "`";
-                        values += "'" + dataRow[i].ToString() + "'";
+                        values += "?";
+                        parameters.Add(dataRow[i].ToString());
                     }
                 }
                 fieldNames += ") ";
@@ -293,7 +308,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
                 string insertSentence = insertCommand + fieldNames + values;
                 // Each row is inserted and committed separately; a failure part way leaves the
                 // earlier rows in the table.
-                ExecuteNonQuery(insertSentence);
+                ExecuteNonQuery(insertSentence, parameters.ToArray());
             }
         }
 

@@ -378,6 +378,22 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native {
 		public static extern uint MsiViewClose(uint hView);
 
 		/// <summary>
+		/// Creates a new record object with the specified number of fields.
+		/// </summary>
+		/// <param name="cParams">Number of fields the record holds.</param>
+		[DllImport(MsiApiDll)]
+		public static extern uint MsiCreateRecord(uint cParams);
+
+		/// <summary>
+		/// Copies a string into the designated field of a record.
+		/// </summary>
+		/// <param name="hRecord">Handle to the record.</param>
+		/// <param name="iField">Index of the field (one-based integer).</param>
+		/// <param name="szValue">The string value of the field.</param>
+		[DllImport(MsiApiDll, CharSet = CharSet.Auto)]
+		public static extern uint MsiRecordSetString(uint hRecord, uint iField, string szValue);
+
+		/// <summary>
 		/// Executes a parameterized query.
 		/// </summary>
 		/// <param name="hView">The handle of the view to be executed.</param>
