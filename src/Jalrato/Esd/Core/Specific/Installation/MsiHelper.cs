@@ -743,7 +743,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Installation
                     patchStateFilterMode |= MsiNativeMethods.MsiInstallPatchStateFilter.MSIPATCHSTATE_OBSOLETED;
                 }
 
-                object patchState;
+                MsiNativeMethods.MsiInstallContext patchState;
                 var retCode = MsiNativeMethods.MsiEnumPatchesEx(
                     productCode,
                     null,

@@ -344,7 +344,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native {
 												   uint dwIndex,
 												   StringBuilder szPatchCode,
 												   StringBuilder szTargetProductCode,
-												   out object pdwTargetProductContext,
+												   out MsiInstallContext pdwTargetProductContext,
 												   StringBuilder szTargetUserSid,
 												   ref uint pcchTargetUserSid);
 
