@@ -143,7 +143,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Net
                 {
                     byte[] data = new byte[contentData.Length - 2];
                     Array.Copy(contentData, 2, data, 0, data.Length);
-                    content = Encoding.Unicode.GetString(data);
+                    content = (contentData[0] == 0xFE ? Encoding.BigEndianUnicode : Encoding.Unicode).GetString(data);
                 }
                     // No BOM, use default
                 else
@@ -323,12 +323,10 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Net
                         do
                         {
                             // Read remaining data to be downloaded (Content-Length minus total bytes read so far)
-                            var remainingLength = response.ContentLength - outputStream.Length;
+                            var remainingLength = response.ContentLength >= 0 ? response.ContentLength - outputStream.Length : long.MaxValue;
                             // Stop when the bytes written reach the Content-Length. A missing
-                            // Content-Length is -1, so remainingLength is negative and the loop
-                            // exits before reading anything. A response with no length therefore
-                            // writes no body, and the length check below is skipped because it
-                            // needs ContentLength >= 0.
+                            // Content-Length is -1, so the body is read until the stream ends, and
+                            // the length check below is skipped because it needs ContentLength >= 0.
                             if (remainingLength <= 0)
                             {
                                 // Done (or unknown content length)
