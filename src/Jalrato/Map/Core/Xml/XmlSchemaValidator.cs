@@ -5,8 +5,7 @@ using System.Xml.Schema;
 namespace Intuit.Jalrato.Map.Core.Xml
 {
     /// <summary>
-    /// Collects results on the instance; IsValidXml is never reset, so reusing one instance after a
-    /// failure keeps reporting invalid.
+    /// Collects results on the instance; each validation starts IsValidXml again as valid.
     /// </summary>
     public class XmlSchemaValidator
     {
@@ -57,7 +56,7 @@ namespace Intuit.Jalrato.Map.Core.Xml
 
         public bool ValidateXmlAgainstSchema(string xmlDocString, XmlSchemaSet xmlSchemaSet)
         {
-            bool retVal = true;
+            this.isValidXml = true;
 
             // Null or empty input is rejected before any reader is created.
             if(xmlDocString == null || xmlDocString.Length < 1)
@@ -86,9 +85,7 @@ namespace Intuit.Jalrato.Map.Core.Xml
                 return false;
             }
 
-            // Returns true even when the callback recorded schema errors; check IsValidXml for
-            // those.
-            return retVal;
+            return this.isValidXml;
 
         }
         public bool ValidateXmlAgainstSchema(string xmlDocString, string schemaDocString)
