@@ -291,7 +291,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Utilities
                 // A fixed size of 956 is used instead of the structure's marshalled size.
                 nid.cbSize = 956; //32-bit binary-level compatibility with Windows 7 (2K does not support GUIDToolTip)
 
-                nid.uFlags = 0;
+                nid.uFlags = 0x10 | 0x20; // NIF_INFO | NIF_GUID: the balloon text and guidItem are valid
                 nid.szInfoTitle = balloonTipTitle;
                 nid.szInfo = balloonTipText;
                 // 10 seconds gives a timeout of 10000 ms.
