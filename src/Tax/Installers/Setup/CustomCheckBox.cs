@@ -60,8 +60,7 @@ namespace Intuit.Tax.Installers.Setup
         }
 
         /// <summary>
-        /// Passes a null image, so RadioImage must be set before the first paint; OnPaint reads the
-        /// image size unconditionally.
+        /// Passes a null image; until RadioImage is set, OnPaint draws no image.
         /// </summary>
         public CustomCheckBox()
             : this(null, null,true)
@@ -212,14 +211,17 @@ namespace Intuit.Tax.Installers.Setup
             checkLinePen.Dispose();
 
             Rectangle imageBounds = ClientRectangle;
-            imageBounds.Height = this.m_radioButtonImage.Height;
-            imageBounds.Width = this.m_radioButtonImage.Width;
+            imageBounds.Height = this.m_radioButtonImage != null ? this.m_radioButtonImage.Height : 0;
+            imageBounds.Width = this.m_radioButtonImage != null ? this.m_radioButtonImage.Width : 0;
             // Offset is Width/8 minus 1.25 image widths. For rect width 198 and a 16px image: 24 -
             // (16 + 4) = 4. Y centres the image vertically.
             imageBounds.X = imageBounds.X + (rect.Width/8 - (imageBounds.Width + imageBounds.Width/4));
             imageBounds.Y = imageBounds.Y + ((rect.Height/2) - (imageBounds.Height/2));
             //Draw radio button image, 
-            g.DrawImage(m_radioButtonImage, imageBounds, 0, 0, m_radioButtonImage.Width, m_radioButtonImage.Height, GraphicsUnit.Pixel);
+            if (m_radioButtonImage != null)
+            {
+                g.DrawImage(m_radioButtonImage, imageBounds, 0, 0, m_radioButtonImage.Width, m_radioButtonImage.Height, GraphicsUnit.Pixel);
+            }
 
 
             // For rect width 198 the text starts at 24 + 1 = 25.
