@@ -1043,7 +1043,7 @@ namespace Intuit.Tax.Installers.Setup
                 }
                 else
                 {
-                    m_taskBarIcon.Text = String.Format("Uninstalling TurboTax: {0}%", (adjustedProgressValue / (int)((RuntimeVariable)getInstallVariableForKey<RuntimeVariable>("MSIPACKAGECOUNT")).Value));
+                    m_taskBarIcon.Text = String.Format("Uninstalling TurboTax: {0}%", (adjustedProgressValue / (int)getInstallVariableForKey<RuntimeVariable>("MSIPACKAGECOUNT").Value));
                 }
             }
 
